@@ -1,0 +1,7 @@
+namespace RENRINO.Unity.FrameWork.Manager {
+    /// <summary>
+    /// Created by reflection and exposed as FrameWork.LocalStorageMgr.
+    /// </summary>
+    public class LocalStorageMgr : Project.LocalStorage.LocalStorage {
+    }
+}

@@ -1,0 +1,40 @@
+namespace RENRINO.Unity.Project.UI
+{
+    /// <summary>
+    /// Each value selects whether the current view, the previous view, both or neither play their
+    /// action.
+    /// </summary>
+    public enum EnumPlayActionType : uint
+    {
+        eDontPlayCurViewAndLastViewAction,
+        eOnlyPlayCurViewAction,
+        eOnlyPlayLastViewAction,
+        ePlayCurViewAndLastViewAction
+    }
+
+    public enum EnumWindowCreateMode
+    {
+        eOnly,
+        eOverwrite,
+        eMultiple
+    }
+    
+
+    public enum EnumWindowGroup : uint
+    {
+        eNormal,
+        eLevel1,
+        eLevel2,
+        eLevel3
+    }
+
+    /// <summary>
+    /// Coexist groups keep several windows open together; in mutex groups one window excludes the
+    /// others.
+    /// </summary>
+    internal enum EnumWindowGroupType : uint
+    {
+        eCoexist,  // 共存
+        eMutex     // 互斥
+    }
+}

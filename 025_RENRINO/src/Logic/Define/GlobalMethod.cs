@@ -1,0 +1,9 @@
+namespace Logic.Define
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class GlobalMethod
+    {
+    }
+}

@@ -1,0 +1,62 @@
+using UnityEngine;
+public partial class Map
+{
+    /// <summary>
+    /// Cells laid out on an axis-aligned grid. Neighbours are found by fixed offsets.
+    /// </summary>
+    public class Rectangular<T> : Map<T>, IRectangular where T : MapGrid, new()
+    {
+        /// <summary>
+        /// Neighbour offsets; edge cells simply return fewer results.
+        /// </summary>
+        private MapGridPos[] OffsetOf4Direction { get; } = new MapGridPos[] { MapGridPos.Top, MapGridPos.Bottom, MapGridPos.Left, MapGridPos.Right };
+        private MapGridPos[] OffsetOf8Direction { get; } = new[] { MapGridPos.LeftTop, MapGridPos.Top, MapGridPos.RightTop, MapGridPos.Left, MapGridPos.Right, MapGridPos.LeftBottom, MapGridPos.Bottom, MapGridPos.RightBottom };
+
+        public Rectangular(MapGridSize gridSize) : base(gridSize) { }
+
+        public Rectangular(MapGridSize gridSize, MapGridPos maxPos) : base(gridSize, maxPos) { }
+
+        public Rectangular(MapGridSize gridSize, MapGridPos minGridPos, MapGridPos maxGridPos) : base(gridSize, minGridPos, maxGridPos) { }
+
+        public T[] GetCloseMapGridsBy4Direction(MapGridPos pos)
+        {
+            return GetCloseMapGridsByOffset(pos, OffsetOf4Direction);
+        }
+
+        public T[] GetCloseMapGridsBy8Direction(MapGridPos pos)
+        {
+            return GetCloseMapGridsByOffset(pos, OffsetOf8Direction);
+        }
+
+        public override Vector3 GetGridWorldPosition(int id)
+        {
+            var pos = GetGridLocalPosition(id);
+            // The local offset is rotated by WorldRotation and then shifted by WorldPosition.
+            return WorldPosition + WorldRotation * pos;
+        }
+
+        public override Vector3 GetGridLocalPosition(int id)
+        {
+            var MapGridPos = GetMapGridPos(id);
+            // An unknown id maps to position Zero, which is the origin.
+            return new Vector3(MapGridPos.x * MapGridWidth, MapGridPos.y * MapGridHeight, 0);
+        }
+    }
+    /// <summary>
+    /// Rectangular map whose cells are square, with sideSize used as both width and height.
+    /// </summary>
+    public class Square<T> : Rectangular<T>, ISquare where T : MapGrid, new()
+    {
+        public Square(int sideSize) : base(new MapGridSize(sideSize, sideSize))
+        {
+        }
+
+        public Square(int sideSize, MapGridPos maxPos) : base(new MapGridSize(sideSize, sideSize), maxPos)
+        {
+        }
+
+        public Square(int sideSize, MapGridPos minGridPos, MapGridPos maxGridPos) : base(new MapGridSize(sideSize, sideSize), minGridPos, maxGridPos)
+        {
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using RENRINO.Core.Promise;
+using RENRINO.Unity.FrameWork;
+using RENRINO.Unity.Project.Load;
+using RENRINO.Unity.Project.UI;
+using RENRINO.Unity.Project.UI.View;
+
+[RegisterWindow((int)EnumWindowId.eWinBuildPartDetail, "Prefabs/Windows/WinBuildPartDetail", EnumWindowLayer.Hierarchy_1, EnumWindowGroup.Alphable, EnumWindowCreateMode.Singleton)]
+public class WinBuildPartDetail : WindowView<RENRINO.Unity.AutoGenerate.WinBuildPartDetailBehaviour>
+{
+    private M_Battleship M_Battleship { get; set; }
+    private C_Battleship C_Battleship { get; set; }
+
+    protected override Promise OnLoad()
+    {
+        M_Battleship = MVC.GetModel<M_Battleship>();
+        C_Battleship = MVC.GetControl<C_Battleship>();
+
+        return Promise.Resolve();
+    }
+
+    protected override void OnRegisterEvent()
+    {
+        Behavior.Button_Close.onClick.AddListener(OnClickCloseHandler);
+    }
+
+    protected override void OnUnregisterEvent()
+    {
+        Behavior.Button_Close.onClick.RemoveAllListeners();
+    }
+
+    protected override async void OnShow(object data)
+    {
+        // The show data must be a boxed int part index; any other type throws on this cast.
+        var index = (int)data;
+        var battleship = M_Battleship.FindBattleshipPart(index);
+        Behavior.Text_Name.text = battleship.Building.name;
+        Behavior.Text_Attack.text = $"+{battleship.Building.att}";
+        Behavior.Text_Defense.text = $"+{battleship.Building.def}";
+        Behavior.Text_Hp.text = $"+{battleship.Building.hp}";
+        Behavior.Text_Power.text = $"+{battleship.Building.power}";
+        var image = Behavior.Image_Icon;
+        // Every text field except the description is set before this await, so the description
+        // appears only after the icon finishes loading.
+        var sprite = await FrameWork.LoadMgr.Load<UnityEngine.Sprite>(battleship.Building.icon).GetAwaiter();
+        image.sprite = sprite;
+        // Only clears the local reference; the sprite stays assigned to the image.
+        image = null;
+        Behavior.Text_Des.text = battleship.Building.desc;
+    }
+
+    private void OnClickCloseHandler()
+    {
+        FrameWork.UIMgr.Close(EnumWindowId.eWinBuildPartDetail);
+    }
+}
