@@ -27,8 +27,8 @@ namespace RENRINO.Core.Print
             // Skipping two frames drops this method and the public Print method, so the trace
             // starts at the code that called Print.
             StackTrace stackTrace = new StackTrace(2, true);
-            // Throws if the message is null or its placeholders do not match args.
-            StringBuilder messageBuilder = new StringBuilder(string.Format(message, args));
+            // Formats only when arguments are given, so a message holding braces stays as it is.
+            StringBuilder messageBuilder = new StringBuilder(args.Length > 0 ? string.Format(message, args) : message);
             // The trace is appended only when DebugLevel is Warning or Error, so it is attached
             // exactly when fewer message levels get through.
             if (DebugLevel >= EnumDebugLevel.Warning)

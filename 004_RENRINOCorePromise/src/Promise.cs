@@ -387,9 +387,9 @@ namespace RENRINO.Core.Promise
         /// <param name="promises">Promise实例</param>
         /// <typeparam name="T">返回值类型</typeparam>
         /// <returns>E竞速率成功的Promise</returns>
-        public static Promise<T[]> Any<T>(params Promise<T>[] promises)
+        public static Promise<T> Any<T>(params Promise<T>[] promises)
         {
-            return Any<Promise<T>, T, Promise<T[]>>(promises);
+            return Any<Promise<T>, T, Promise<T>>(promises);
         }
 
         // ReSharper disable once MemberCanBePrivate.Global

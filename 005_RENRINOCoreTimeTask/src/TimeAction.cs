@@ -5,10 +5,14 @@ namespace RENRINO.Core.TimeTask
     internal partial class TimeAction
     {
         /// <summary>
-        /// Instances come from a shared pool, so Id is assigned only when the pool constructs a new
-        /// object, and a reused instance keeps its earlier Id.
+        /// Instances come from a shared pool; each one handed out gets a new Id, reused or not.
         /// </summary>
-        public static TimeAction Create() => sObjectPool.Pop<TimeAction>();
+        public static TimeAction Create()
+        {
+            TimeAction timeAction = sObjectPool.Pop<TimeAction>();
+            timeAction.Id = ++sId;
+            return timeAction;
+        }
         public static void Recycle(TimeAction timeAction) => sObjectPool.Push(timeAction);
     }
 
@@ -16,7 +20,7 @@ namespace RENRINO.Core.TimeTask
     {
         private static long sId = 0;
 
-        private static readonly ObjectPool sObjectPool = new ObjectPool();
+        private static readonly RENRINO.Core.ObjectPool.ObjectPool sObjectPool = new RENRINO.Core.ObjectPool.ObjectPool();
     }
 
     internal partial class TimeAction
@@ -35,11 +39,5 @@ namespace RENRINO.Core.TimeTask
 
         public bool IsForeverLoop { get; set; }
 
-        public TimeAction()
-        {
-            // Ids start at 1 and rise by one per constructed instance; the counter is not
-            // thread-safe.
-            Id = ++sId;
-        }
     }
 }

@@ -150,9 +150,14 @@ namespace RENRINO.Core.TimeTask
             {
                 // The callback runs before the task is removed, so an exception here leaves the
                 // task at the head and it is retried on the next pass.
+                long timeActionId = timeAction.Id;
                 timeAction.TriggerAction();
 
-                RemoveAction(timeAction.Id);
+                // Cancelled from inside its own callback: already removed and recycled.
+                if (RemoveAction(timeActionId) == null)
+                {
+                    return true;
+                }
 
                 // 没循环的 以及 没有剩余循环次数的 都销毁
                 if (!timeAction.IsForeverLoop && (--timeAction.LoopCount) == 0)

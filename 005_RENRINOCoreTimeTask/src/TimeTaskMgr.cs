@@ -73,8 +73,8 @@ namespace RENRINO.Core.TimeTask
         public static long MoreInvoke<T1, T2, T3>(uint delayMillisecond, uint loopMillisecond, uint loopCount, System.Action<T1, T2, T3> triggerAction, T1 triggerArg1, T2 triggerArg2, T3 triggerArg3) => MoreInvoke(delayMillisecond, loopMillisecond, loopCount, () => { triggerAction?.Invoke(triggerArg1, triggerArg2, triggerArg3); });
 
         /// <summary>
-        /// Cancelling removes the task from the schedule immediately; cancelling from inside its
-        /// own callback is undone when the task is re-queued after the callback returns.
+        /// Cancelling removes the task from the schedule immediately, also from inside its own
+        /// callback.
         /// </summary>
         public static void CancelMoreInvoke(long moreInvokeId) => TimeTaskController.DestroyAction(moreInvokeId);
     }

@@ -305,9 +305,9 @@ namespace RENRINO.Core.Promise.Core
         /// <param name="continuation">迭代执行委托</param>
         public void UnsafeOnCompleted(Action continuation)
         {
-            // Await continuations are attached to success only; on rejection they never run, so an
-            // awaiting method does not resume.
+            // Await continuations run on success and on rejection, so an awaiting method resumes.
             mResolveCb += continuation;
+            mRejectCb += continuation;
         }
 
         /// <summary>
@@ -317,6 +317,7 @@ namespace RENRINO.Core.Promise.Core
         public void OnCompleted(Action continuation)
         {
             mResolveCb += continuation;
+            mRejectCb += continuation;
         }
 
         /// <summary>

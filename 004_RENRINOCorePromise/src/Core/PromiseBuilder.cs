@@ -61,6 +61,25 @@ namespace RENRINO.Core.Promise.Core
         // ReSharper disable once UnusedParameter.Global
         public void SetStateMachine(IAsyncStateMachine stateMachine)
         {}
+
+        /// <summary>
+        /// AwaitOnCompleted
+        /// </summary>
+        public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
+            where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine
+        {
+            // The boxed state machine resumes the method when the awaited value completes.
+            awaiter.OnCompleted(((IAsyncStateMachine) stateMachine).MoveNext);
+        }
+
+        /// <summary>
+        /// AwaitUnsafeOnCompleted
+        /// </summary>
+        public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
+            where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine
+        {
+            awaiter.UnsafeOnCompleted(((IAsyncStateMachine) stateMachine).MoveNext);
+        }
     }
     
     /// <summary>
@@ -119,5 +138,24 @@ namespace RENRINO.Core.Promise.Core
         // ReSharper disable once UnusedParameter.Global
         public void SetStateMachine(IAsyncStateMachine stateMachine)
         {}
+
+        /// <summary>
+        /// AwaitOnCompleted
+        /// </summary>
+        public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
+            where TAwaiter : INotifyCompletion where TStateMachine : IAsyncStateMachine
+        {
+            // The boxed state machine resumes the method when the awaited value completes.
+            awaiter.OnCompleted(((IAsyncStateMachine) stateMachine).MoveNext);
+        }
+
+        /// <summary>
+        /// AwaitUnsafeOnCompleted
+        /// </summary>
+        public void AwaitUnsafeOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
+            where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine
+        {
+            awaiter.UnsafeOnCompleted(((IAsyncStateMachine) stateMachine).MoveNext);
+        }
     }
 }
