@@ -160,7 +160,7 @@ namespace RENRINO.Unity.Core.Extension
         /// <typeparam name="T">目标组件类型</typeparam>
         /// <param name="gameObject">目标游戏对象</param>
         /// <returns>目标组件实例</returns>
-        public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
+        public static T GetOrAddComponent<T>(this GameObject gameObject) where T : UnityEngine.Component
         {
             // Unity's overloaded equality treats a destroyed component as null, so it is replaced
             // instead of being returned.
@@ -179,10 +179,10 @@ namespace RENRINO.Unity.Core.Extension
         /// <param name="gameObject">目标游戏对象</param>
         /// <param name="type">目标组件类型</param>
         /// <returns>目标组件实例</returns>
-        public static Component GetOrAddComponent(this GameObject gameObject, Type type)
+        public static UnityEngine.Component GetOrAddComponent(this GameObject gameObject, Type type)
         {
             // AddComponent throws when the type does not derive from Component.
-            Component component = gameObject.GetComponent(type);
+            UnityEngine.Component component = gameObject.GetComponent(type);
             if (component == null)
             {
                 component = gameObject.AddComponent(type);

@@ -154,7 +154,7 @@ namespace RENRINO.Unity.Core.Extension
         /// <typeparam name="T">目标组件类型</typeparam>
         /// <param name="behaviour">目标游戏对象</param>
         /// <returns>目标组件实例</returns>
-        public static T GetOrAddComponent<T>(this MonoBehaviour behaviour) where T : Component
+        public static T GetOrAddComponent<T>(this MonoBehaviour behaviour) where T : UnityEngine.Component
         {
             // Works on the behaviour's own GameObject, not on a child.
             T component = behaviour.gameObject.GetComponent<T>();
@@ -172,10 +172,10 @@ namespace RENRINO.Unity.Core.Extension
         /// <param name="behaviour">目标游戏对象</param>
         ///  <param name="type">目标组件类型</param>
         /// <returns>目标组件实例</returns>
-        public static Component GetOrAddComponent(this MonoBehaviour behaviour, Type type)
+        public static UnityEngine.Component GetOrAddComponent(this MonoBehaviour behaviour, Type type)
         {
             // AddComponent throws for a type that is not a Component.
-            Component component = behaviour.gameObject.GetComponent(type);
+            UnityEngine.Component component = behaviour.gameObject.GetComponent(type);
             if (component == null)
             {
                 component = behaviour.gameObject.AddComponent(type);

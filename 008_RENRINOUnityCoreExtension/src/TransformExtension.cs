@@ -153,7 +153,7 @@ namespace RENRINO.Unity.Core.Extension
         /// <typeparam name="T">目标组件类型</typeparam>
         /// <param name="transform">目标游戏对象</param>
         /// <returns>目标组件实例</returns>
-        public static T GetOrAddComponent<T>(this Transform transform) where T : Component
+        public static T GetOrAddComponent<T>(this Transform transform) where T : UnityEngine.Component
         {
             // Acts on this transform's own GameObject, not on a child.
             T component = transform.gameObject.GetComponent<T>();
@@ -171,10 +171,10 @@ namespace RENRINO.Unity.Core.Extension
         /// <param name="transform">目标游戏对象</param>
         /// <param name="type">目标组件类型</param>
         /// <returns>目标组件实例</returns>
-        public static Component GetOrAddComponent(this Transform transform, Type type)
+        public static UnityEngine.Component GetOrAddComponent(this Transform transform, Type type)
         {
             // AddComponent throws when the type is not a Component.
-            Component component = transform.gameObject.GetComponent(type);
+            UnityEngine.Component component = transform.gameObject.GetComponent(type);
             if (component == null)
             {
                 component = transform.gameObject.AddComponent(type);

@@ -103,7 +103,7 @@ namespace RENRINO.Unity.Core.ScriptableObject
             // then stays null.
             if (string.IsNullOrEmpty(RuntimeAssetFilePath))
             {
-                Debug.LogError("不能在运行中加载非Resources目录下的配置");
+                UnityEngine.Debug.LogError("不能在运行中加载非Resources目录下的配置");
                 return;
             }
 
@@ -111,7 +111,7 @@ namespace RENRINO.Unity.Core.ScriptableObject
             mAsset = Resources.Load<TScriptableObject>(RuntimeAssetFilePath);
             if (null == mAsset)
             {
-                Debug.LogError($"请在编辑器上生成<{typeof(TScriptableObject)}>配置并设置");
+                UnityEngine.Debug.LogError($"请在编辑器上生成<{typeof(TScriptableObject)}>配置并设置");
             }
         }        
 

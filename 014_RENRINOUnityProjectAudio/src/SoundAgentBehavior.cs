@@ -1,6 +1,5 @@
 using UnityEngine;
 using RENRINO;
-using RENRINO.Constant;
 using RENRINO.Unity.Project.Audio.Agent;
 using System.Collections.Generic;
 using System;

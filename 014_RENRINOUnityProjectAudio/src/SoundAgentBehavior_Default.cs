@@ -1,5 +1,4 @@
 using UnityEngine;
-using RENRINO.Constant;
 
 namespace RENRINO.Unity.Project.Audio
 {

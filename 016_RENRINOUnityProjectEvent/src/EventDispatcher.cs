@@ -335,6 +335,24 @@ namespace RENRINO.Unity.Project.Event
             return null;
         }
 
+        private void AddActionListener<TActionHandler, TActionDelegate>(TKey eventKey, TActionDelegate actionDelegate, bool isOnce = false)
+            where TActionHandler : ActionHandler<TKey, TActionDelegate>, new() where TActionDelegate : Delegate
+        {
+            GetOrAddDelegateHandler<TActionHandler>(eventKey).AddListener(actionDelegate, isOnce);
+        }
+
+        private void AddFuncListener<TFuncHandler, TFuncDelegate, TValue>(TKey eventKey, TFuncDelegate funcDelegate, bool isOnce = false)
+            where TFuncHandler : FuncHandler<TKey, TValue, TFuncDelegate>, new() where TFuncDelegate : Delegate
+        {
+            GetOrAddDelegateHandler<TFuncHandler>(eventKey).AddListener(funcDelegate, isOnce);
+        }
+
+        private void RemoveActionListener<TActionHandler, TActionDelegate>(TKey eventKey, TActionDelegate actionDelegate)
+            where TActionHandler : ActionHandler<TKey, TActionDelegate> where TActionDelegate : Delegate
+        {
+            GetDelegateHandler<TActionHandler>(eventKey)?.RemoveListener(actionDelegate);
+        }
+
         private T GetOrAddDelegateHandler<T>(TKey eventKey) where T : DelegateHandler<TKey>, new()
         {
             var handler = GetDelegateHandler<T>(eventKey);

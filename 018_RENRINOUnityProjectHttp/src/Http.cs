@@ -393,10 +393,10 @@ namespace RENRINO.Unity.Project.Http
                     // has been started above.
                     asyncOperation.completed += operation =>
                     {
-                        if (webRequest.result == UnityWebRequest.Result.InProgress)
+                        if (webRequest.result == UnityEngine.Networking.UnityWebRequest.Result.InProgress)
                         {
                         }
-                        else if (webRequest.result == UnityWebRequest.Result.Success)
+                        else if (webRequest.result == UnityEngine.Networking.UnityWebRequest.Result.Success)
                         {
                             string result = webRequest.downloadHandler.text;
                             Debug.LogWarning($"{httpRequireParam.RequestMethod}({webRequest.GetHashCode()})：{httpRequireParam.Url}的返回数据：{result}");

@@ -21,7 +21,7 @@ namespace RENRINO.Unity.Project.Report
             {
                 // One instance per load entry; a null result is kept in the list and then skipped
                 // by RunMethod.
-                var classInstance = Core.Assembly.Assembly.CreateInstance<IReporter>(classLoadData);
+                var classInstance = RENRINO.Core.Assembly.Assembly.CreateInstance<IReporter>(classLoadData);
                 list.Add(classInstance);
             }
 

@@ -114,6 +114,8 @@ namespace RENRINO.Unity.Project.UI
         /// </summary>
         public async Promise Open(int winKey, WindowParam.Open openParam)
         {
+            // Open(key, null) binds here; it means the default open.
+            openParam ??= new WindowParam.Open(null, EnumPlayActionType.ePlayCurViewAndLastViewAction);
             var windowController = GetWinCtl(winKey);
             if (null == windowController)
             {

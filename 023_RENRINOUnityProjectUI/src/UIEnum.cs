@@ -16,7 +16,8 @@ namespace RENRINO.Unity.Project.UI
     {
         eOnly,
         eOverwrite,
-        eMultiple
+        eMultiple,
+        Singleton = eOnly
     }
     
 
@@ -25,7 +26,13 @@ namespace RENRINO.Unity.Project.UI
         eNormal,
         eLevel1,
         eLevel2,
-        eLevel3
+        eLevel3,
+        eNone,
+        eBase,
+        eFront,
+        // Fixed windows stay open beside the others; an Alphable window pops up over them.
+        Fixed = eNone,
+        Alphable = eLevel1
     }
 
     /// <summary>

@@ -445,6 +445,11 @@ namespace RENRINO.Unity.SDK
             void Show(Param.AD.Video param);
 
             /// <summary>
+            /// Platform-specific ad data that a Video parameter carries to Show.
+            /// </summary>
+            public interface IData { }
+
+            /// <summary>
             /// 取得SDK激励视频广告能使用的的设施
             /// </summary>
             public interface IPackage : ISDK

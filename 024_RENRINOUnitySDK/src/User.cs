@@ -20,6 +20,12 @@ namespace RENRINO.Unity.SDK
             eAdult = 0,
             eUnderage = 1,
             eVerificationFail = 2,
+            // The names the SDK real-name checks and the check procedure use: a query that gives
+            // no answer reads as the default, a certified minor fails.
+            Default = eAdult,
+            Pass = eAdult,
+            Fail = eUnderage,
+            eFail = eUnderage,
         }
     }
 }

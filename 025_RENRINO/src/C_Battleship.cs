@@ -1,7 +1,7 @@
 using RENRINO.Unity.FrameWork;
 using ExcelTable;
 using Logic;
-using MVC;
+using static MVC;
 using Game;
 using static RENRINO.Unity.FrameWork.FrameWork;
 
@@ -207,14 +207,14 @@ public class C_Battleship : Control
         var warning = TD_warning.Data(104);
         EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, warning.content, warning.type);
         // Running out of energy is shown twice: in the battleship tip feed and as a centred popup.
-        FrameWork.UIMgr.ShowTipInCenter<Tips.NormalTips, string>(warning.content);
+        FrameWork.UIMgr.ShowTipInCenter<Logic.Tips.NormalTips, string>(warning.content);
     }
 
     private void HandlerNotEnoughEnergyToRemoveConstruction()
     {
         var warning = TD_warning.Data(105);
         EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, warning.content, warning.type);
-        FrameWork.UIMgr.ShowTipInCenter<Tips.NormalTips, string>(warning.content);
+        FrameWork.UIMgr.ShowTipInCenter<Logic.Tips.NormalTips, string>(warning.content);
 
     }
 
@@ -245,26 +245,26 @@ public class C_Battleship : Control
 
     public void DragPartHandler(int battleshipPartId, UnityEngine.EventSystems.PointerEventData eventData)
     {
-        Battleship.Battleship battleship = Game.BattleshipMgr.Instance.GetPlayerBattleship();
+        Battleship.PlayerBattleship battleship = Game.BattleshipMgr.Instance.GetPlayerBattleship();
         battleship.OnDrag.Invoke(battleshipPartId, eventData);
     }
 
     public void EndDragPartHandler(int battleshipPartId, UnityEngine.EventSystems.PointerEventData eventData)
     {
-        Battleship.Battleship battleship = Game.BattleshipMgr.Instance.GetPlayerBattleship();
+        Battleship.PlayerBattleship battleship = Game.BattleshipMgr.Instance.GetPlayerBattleship();
         battleship.OnEndDrag.Invoke(battleshipPartId, eventData);
     }
 
     public void OnRockerDragHandler(UnityEngine.Vector2 direction, UnityEngine.Vector2 power)
     {
-        Battleship.Battleship battleship = Game.BattleshipMgr.Instance.GetPlayerBattleship();
+        Battleship.PlayerBattleship battleship = Game.BattleshipMgr.Instance.GetPlayerBattleship();
         // The ship may not exist yet, so the joystick input is dropped when there is none.
         battleship?.Move(direction);
     }
 
     public void OnRockerEndDragHandler()
     {
-        Battleship.Battleship battleship = Game.BattleshipMgr.Instance.GetPlayerBattleship();
+        Battleship.PlayerBattleship battleship = Game.BattleshipMgr.Instance.GetPlayerBattleship();
         // Releasing the joystick sends a zero vector, which stops the ship.
         battleship?.Move(UnityEngine.Vector3.zero);
     }
@@ -285,7 +285,7 @@ public class C_Battleship : Control
                 string tip = warning.content.Replace("{0}", build.name);
                 EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, tip, warning.type);
                 // The centred popup shows the raw text, without the name put in for "{0}".
-                FrameWork.UIMgr.ShowTipInCenter<Tips.NormalTips, string>(warning.content);
+                FrameWork.UIMgr.ShowTipInCenter<Logic.Tips.NormalTips, string>(warning.content);
             }
             return;
         }

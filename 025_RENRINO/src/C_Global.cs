@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using MVC;
+using static MVC;
 using Logic.Define;
 using static RENRINO.Unity.FrameWork.FrameWork;
 

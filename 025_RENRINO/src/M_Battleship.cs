@@ -1,6 +1,6 @@
 using DG.Tweening;
 using Logic;
-using MVC;
+using static MVC;
 using System.Collections.Generic;
 using Game;
 
@@ -21,7 +21,7 @@ public class M_Battleship : Model
     /// Any state other than Normal counts as being near a battle, and switching to build mode is
     /// then refused.
     /// </summary>
-    public bool IsReadyBattleRange => Player.BattleshipState != EnumBattleshipState.Normal;
+    public bool IsReadyBattleRange => Player.BattleshipState != Battleship.EnumBattleshipState.eIdle;
 
     public List<BattleshipPart> BattleshipPartList { get; } = new List<BattleshipPart>();
 

@@ -1,4 +1,4 @@
-using MVC;
+using static MVC;
 using System.Collections.Generic;
 using static RENRINO.Unity.FrameWork.FrameWork;
 

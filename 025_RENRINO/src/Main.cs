@@ -2,14 +2,11 @@ using UnityEngine;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using RENRINO.Unity.Project.UI;
-using RENRINO.Unity.Project.Config;
 using RENRINO.Core.Promise;
 using RENRINO.Unity.Project.LocalStorage;
 using RENRINO.Core.Util;
 using UnityEngine.Networking;
-using RENRINO.ExternalLanguage.CSharp;
 using RENRINO.Unity.Project.Event;
-using RENRINO.Unity.FrameWork.Project.Event.Implement;
 using Sirenix.OdinInspector;
 using RENRINO.Unity.Project.Load;
 

@@ -1,4 +1,3 @@
-using RENRINO.Core.Event;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using System;
@@ -9,7 +8,7 @@ using UnityEngine;
 /// Entered after the user-info step; the attribute lists the cache-resources state as its only
 /// successor.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_CACHE_GAME_DATA, ConstDefine.PROCEDURE_CACHE_RESOURCES)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_CACHE_GAME_DATA, ProcedureDefine.PROCEDURE_CACHE_RESOURCES)]
 public class Procedure_CacheGameData : ProcedureState
 {
     protected override async void OnEnter()
@@ -20,7 +19,7 @@ public class Procedure_CacheGameData : ProcedureState
         // game data.
         await MVC.Launch();
 
-        ToNextState(ConstDefine.PROCEDURE_CACHE_RESOURCES);
+        ToNextState(ProcedureDefine.PROCEDURE_CACHE_RESOURCES);
     }
 
     protected override void OnUpdate(float dt)

@@ -1,4 +1,3 @@
-using RENRINO.Core.Event;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using UnityEngine;
@@ -7,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Registered with the game state as its only successor.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_CACHE_RESOURCES, ConstDefine.PROCEDURE_GAME)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_CACHE_RESOURCES, ProcedureDefine.PROCEDURE_GAME)]
 public class Procedure_CacheResources : ProcedureState
 {
     protected override void OnEnter()
@@ -17,7 +16,7 @@ public class Procedure_CacheResources : ProcedureState
 
         // Transitions immediately, so the begin and end progress events for this step fire back to
         // back.
-        ToNextState(ConstDefine.PROCEDURE_GAME);
+        ToNextState(ProcedureDefine.PROCEDURE_GAME);
     }
 
     protected override void OnUpdate(float dt)

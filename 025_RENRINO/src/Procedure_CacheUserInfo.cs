@@ -1,4 +1,3 @@
-using RENRINO.Core.Event;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using UnityEngine;
@@ -8,7 +7,7 @@ using UnityEngine;
 /// Entered after the identity check; registered with the cache-game-data state as its only
 /// successor.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_CACHE_USER_INFO, ConstDefine.PROCEDURE_CACHE_GAME_DATA)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_CACHE_USER_INFO, ProcedureDefine.PROCEDURE_CACHE_GAME_DATA)]
 public class Procedure_CacheUserInfo : ProcedureState
 {
     protected override void OnEnter()
@@ -17,7 +16,7 @@ public class Procedure_CacheUserInfo : ProcedureState
         FrameWork.EventMgr.EmitInCurFrame(EnumUIEvent.eRefreshLoadProgressMsg, EnumLaunchProgress.eBeginCheckUserInfo);
 
         // Transitions at once, with no caching done here before the next state starts.
-        ToNextState(ConstDefine.PROCEDURE_CACHE_GAME_DATA);
+        ToNextState(ProcedureDefine.PROCEDURE_CACHE_GAME_DATA);
     }
 
     protected override void OnUpdate(float dt)

@@ -1,9 +1,8 @@
-using RENRINO.Core.Event;
 using RENRINO.Core.Promise;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using RENRINO.Unity.SDK;
-using RENRINO.Unity.SDK.User;
+using static RENRINO.Unity.SDK.User;
 using System;
 using UnityEngine;
 
@@ -11,7 +10,7 @@ using UnityEngine;
 /// <summary>
 /// The state leaves only through the user-info state, and only after a result other than eFail.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_CHECK_REAL_NAME, ConstDefine.PROCEDURE_CACHE_USER_INFO)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_CHECK_REAL_NAME, ProcedureDefine.PROCEDURE_CACHE_USER_INFO)]
 public class Procedure_CheckRealName : ProcedureState
 {
     protected override async void OnEnter()
@@ -51,7 +50,7 @@ public class Procedure_CheckRealName : ProcedureState
         }
         else
         {
-            ToNextState(ConstDefine.PROCEDURE_CACHE_USER_INFO);
+            ToNextState(ProcedureDefine.PROCEDURE_CACHE_USER_INFO);
         }
     }
 

@@ -1,4 +1,3 @@
-using RENRINO.Core.Event;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using UnityEngine;
@@ -7,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Registered with two successors, with remote loading taken only when the flag is set.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_CHECK_REMOTE_RES, ConstDefine.PROCEDURE_LOAD_REMOVE_RES, ConstDefine.PROCEDURE_LOAD_SERIALIZATION)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_CHECK_REMOTE_RES, ProcedureDefine.PROCEDURE_LOAD_REMOTE_RES, ProcedureDefine.PROCEDURE_LOAD_SERIALIZATION)]
 public class Procedure_CheckRemoteRes : ProcedureState
 {
     /// <summary>
@@ -22,11 +21,11 @@ public class Procedure_CheckRemoteRes : ProcedureState
         // When false, remote loading is skipped and the flow goes directly to the data tables.
         if (canUpdateRemoteRes)
         {
-            ToNextState(ConstDefine.PROCEDURE_LOAD_REMOVE_RES);
+            ToNextState(ProcedureDefine.PROCEDURE_LOAD_REMOTE_RES);
         }
         else
         {
-            ToNextState(ConstDefine.PROCEDURE_LOAD_SERIALIZATION);
+            ToNextState(ProcedureDefine.PROCEDURE_LOAD_SERIALIZATION);
         }
     }
 

@@ -1,4 +1,3 @@
-using RENRINO.Core.Event;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using System;
@@ -8,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// Lists the login state as its successor, but OnEnter here calls no transition.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_GAME, ConstDefine.PROCEDURE_LOGIN)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_GAME, ProcedureDefine.PROCEDURE_LOGIN)]
 public class Procedure_Game : ProcedureState
 {
     protected override async void OnEnter()
@@ -22,9 +21,9 @@ public class Procedure_Game : ProcedureState
 
 
         // Loading and Main open before Login closes, so the screen is never left without a form.
-        await FrameWork.UIMgr.Open(EnumUIForm.Loading, null);
-        await FrameWork.UIMgr.Open(EnumUIForm.Main, null);
-        await FrameWork.UIMgr.Close(EnumUIForm.Login);
+        await FrameWork.UIMgr.Open((int)EnumWindowKey.eWinTop, null);
+        await FrameWork.UIMgr.Open((int)EnumWindowKey.eWinBattle, null);
+        await FrameWork.UIMgr.Close((int)EnumWindowKey.eWinLaunch);
     }
 
     protected override void OnUpdate(float dt)

@@ -1,5 +1,3 @@
-using RENRINO.Core.Event;
-using RENRINO.Core.Object;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using Newtonsoft.Json;
@@ -9,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// The first state in the chain, registered with the SDK state as its successor.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_INIT, ConstDefine.PROCEDURE_SDK)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_INIT, ProcedureDefine.PROCEDURE_SDK)]
 public class Procedure_Init : ProcedureState
 {
     protected override async void OnEnter()
@@ -17,11 +15,11 @@ public class Procedure_Init : ProcedureState
         Debug.Log("Procedure_Init OnEnter");
         // Login is opened and awaited before the scene loads, so the launch screen is ready before
         // the chain continues.
-        await FrameWork.UIMgr.Open(EnumUIForm.Login, null);
+        await FrameWork.UIMgr.Open((int)EnumWindowKey.eWinLaunch, null);
 
         // A single-mode load replaces any scenes that are currently open.
         UnityEngine.SceneManagement.SceneManager.LoadScene("Login");
-        ToNextState(ConstDefine.PROCEDURE_SDK);
+        ToNextState(ProcedureDefine.PROCEDURE_SDK);
     }
 
 

@@ -1,4 +1,3 @@
-using RENRINO.Core.Event;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using UnityEngine;
@@ -8,7 +7,7 @@ using UnityEngine;
 /// Entered only when the remote-resource check sets its flag, then continues to the data tables as
 /// the no-update path does.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_LOAD_REMOVE_RES, ConstDefine.PROCEDURE_LOAD_SERIALIZATION)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_LOAD_REMOTE_RES, ProcedureDefine.PROCEDURE_LOAD_SERIALIZATION)]
 public class Procedure_LoadRemoteRes : ProcedureState
 {
     protected override void OnEnter()
@@ -17,7 +16,7 @@ public class Procedure_LoadRemoteRes : ProcedureState
         Debug.Log("Procedure_LoadRemoteRes OnEnter");
         // Transitions immediately, so the remote step reports begin and end progress without
         // loading anything.
-        ToNextState(ConstDefine.PROCEDURE_LOAD_SERIALIZATION);
+        ToNextState(ProcedureDefine.PROCEDURE_LOAD_SERIALIZATION);
     }
 
     protected override void OnUpdate(float dt)

@@ -1,4 +1,3 @@
-using RENRINO.Core.Event;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using System;
@@ -8,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// Reached either directly from the remote check or through remote loading.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_LOAD_SERIALIZATION, ConstDefine.PROCEDURE_LOGIN)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_LOAD_SERIALIZATION, ProcedureDefine.PROCEDURE_LOGIN)]
 public class Procedure_LoadSerialization : ProcedureState
 {
     protected override async void OnEnter()
@@ -18,7 +17,7 @@ public class Procedure_LoadSerialization : ProcedureState
         // Login starts only after ExcelTableMgr.Load completes, so every later step can read the
         // tables.
         await GameFrameWork.ExcelTableMgr.Load();
-        ToNextState(ConstDefine.PROCEDURE_LOGIN);
+        ToNextState(ProcedureDefine.PROCEDURE_LOGIN);
     }
 
     protected override void OnUpdate(float dt)

@@ -1,4 +1,3 @@
-using RENRINO.Core.Event;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Procedure;
 using UnityEngine;
@@ -7,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Registered with the identity check as its only successor.
 /// </summary>
-[RegisterProcedureState(ConstDefine.PROCEDURE_LOGIN, ConstDefine.PROCEDURE_CHECK_REAL_NAME)]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_LOGIN, ProcedureDefine.PROCEDURE_CHECK_REAL_NAME)]
 public class Procedure_Login : ProcedureState
 {
     protected override void OnEnter()
@@ -15,7 +14,7 @@ public class Procedure_Login : ProcedureState
         FrameWork.EventMgr.EmitInCurFrame(EnumUIEvent.eRefreshLoadProgressMsg, EnumLaunchProgress.eBeginLogin);
         Debug.Log("Procedure_Login OnEnter");
         // Transitions straight away, so the begin and end login progress events fire together.
-        ToNextState(ConstDefine.PROCEDURE_CHECK_REAL_NAME);
+        ToNextState(ProcedureDefine.PROCEDURE_CHECK_REAL_NAME);
     }
 
     protected override void OnUpdate(float dt)

@@ -5,7 +5,7 @@ using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Event;
 using RENRINO.Unity.Project.Procedure;
 using RENRINO.Unity.Project.UI;
-using GameFrameWork;
+using static GameFrameWork;
 using Logic.Tips;
 using UnityEngine;
 

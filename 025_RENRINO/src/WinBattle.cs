@@ -15,7 +15,7 @@ using static RENRINO.Unity.FrameWork.FrameWork;
 /// <summary>
 /// Main battle window, drawing the radar dots and the arrow to the closest enemy every frame.
 /// </summary>
-[RegisterWindow(EnumWindowId.eWindowGameMain, "Prefabs/Windows/WinBattle", 1, default(EnumWindowGroup), default(EnumWindowCreateMode))]
+[RegisterWindow((int)EnumWindowKey.eWinBattle, "Prefabs/Windows/WinBattle", 1, default(EnumWindowGroup), default(EnumWindowCreateMode))]
 public class WinBattle : WindowView<WinBattleBehaviour>
 {
     /// <summary>
@@ -146,8 +146,8 @@ public class WinBattle : WindowView<WinBattleBehaviour>
 
         C_Battleship.SwitchToBuildMode();
         // The battle window is replaced by the building list.
-        FrameWork.UIMgr.Close(EnumWindowId.eWindowGameMain);
-        FrameWork.UIMgr.Open(EnumWindowId.eWindowBuildingList);
+        FrameWork.UIMgr.Close((int)EnumWindowKey.eWinBattle);
+        FrameWork.UIMgr.Open((int)EnumWindowKey.eWinBuild);
     }
 
     private void HandlerEnterBattleRange()

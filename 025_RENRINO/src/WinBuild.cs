@@ -10,7 +10,7 @@ using UnityEngine.EventSystems;
 using static DG.Tweening.DOTweenModuleUI;
 
 
-[RegisterWindow((int)EnumWindowId.eWinBuild, "Prefabs/Windows/WinBuild", EnumWindowLayer.Normal, EnumWindowGroup.Fixed, EnumWindowCreateMode.Singleton)]
+[RegisterWindow((int)EnumWindowKey.eWinBuild, "Prefabs/Windows/WinBuild", (uint)EnumWindowLayerKey.eFullScreen, EnumWindowGroup.Fixed, EnumWindowCreateMode.Singleton)]
 public class WinBuild : WindowView<RENRINO.Unity.AutoGenerate.WinBuildBehaviour>
 {
     /// <summary>
@@ -113,8 +113,8 @@ public class WinBuild : WindowView<RENRINO.Unity.AutoGenerate.WinBuildBehaviour>
     {
         // Switches mode before the build window closes and the battle window opens.
         C_Battleship.SwitchToBattleMode();
-        FrameWork.UIMgr.Close(EnumWindowId.eWinBuild);
-        FrameWork.UIMgr.Open(EnumWindowId.eWinBattle);
+        FrameWork.UIMgr.Close((int)EnumWindowKey.eWinBuild);
+        FrameWork.UIMgr.Open((int)EnumWindowKey.eWinBattle);
     }
 
     private void OnClickLeftHandler()

@@ -4,7 +4,7 @@ using RENRINO.Unity.Project.Load;
 using RENRINO.Unity.Project.UI;
 using RENRINO.Unity.Project.UI.View;
 
-[RegisterWindow((int)EnumWindowId.eWinBuildPartDetail, "Prefabs/Windows/WinBuildPartDetail", EnumWindowLayer.Hierarchy_1, EnumWindowGroup.Alphable, EnumWindowCreateMode.Singleton)]
+[RegisterWindow((int)EnumWindowKey.eWinBuildPartDetail, "Prefabs/Windows/WinBuildPartDetail", (uint)EnumWindowLayerKey.ePop, EnumWindowGroup.Alphable, EnumWindowCreateMode.Singleton)]
 public class WinBuildPartDetail : WindowView<RENRINO.Unity.AutoGenerate.WinBuildPartDetailBehaviour>
 {
     private M_Battleship M_Battleship { get; set; }
@@ -50,6 +50,6 @@ public class WinBuildPartDetail : WindowView<RENRINO.Unity.AutoGenerate.WinBuild
 
     private void OnClickCloseHandler()
     {
-        FrameWork.UIMgr.Close(EnumWindowId.eWinBuildPartDetail);
+        FrameWork.UIMgr.Close((int)EnumWindowKey.eWinBuildPartDetail);
     }
 }

@@ -5,7 +5,6 @@ using System;
 using RENRINO.Unity.Project.UI;
 using RENRINO.Unity.Project.Procedure;
 using RENRINO.Unity.Project.Load;
-using RENRINO.Unity.Project.UI.Util;
 using UnityEngine.UI;
 using DG.Tweening;
 using Unity.VisualScripting;

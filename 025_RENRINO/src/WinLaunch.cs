@@ -5,7 +5,7 @@ using RENRINO.Unity.Project.UI.View;
 using RENRINO.Unity.SDK;
 using static DG.Tweening.DOTweenModuleUI;
 
-[RegisterWindow((int)EnumWindowId.eWinLaunch, "Prefabs/Windows/WinLaunch", EnumWindowLayer.Normal)]
+[RegisterWindow((int)EnumWindowKey.eWinLaunch, "Prefabs/Windows/WinLaunch", (uint)EnumWindowLayerKey.eFullScreen)]
 public class WinLaunch : WindowView<RENRINO.Unity.AutoGenerate.WinLaunchBehaviour>
 {
     private class LaunchProgress

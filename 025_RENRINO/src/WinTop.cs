@@ -6,7 +6,7 @@ using RENRINO.Unity.Project.UI.View;
 using DG.Tweening;
 using UnityEngine;
 
-[RegisterWindow((int)EnumWindowId.eWinTop, "Prefabs/Windows/WinTop", EnumWindowLayer.Banner, EnumWindowGroup.Fixed)]
+[RegisterWindow((int)EnumWindowKey.eWinTop, "Prefabs/Windows/WinTop", (uint)EnumWindowLayerKey.eHud, EnumWindowGroup.Fixed)]
 public class WinTop : WindowView<RENRINO.Unity.AutoGenerate.WinTopBehaviour>
 {
     protected override float MaskAlpha => 0f;
@@ -80,11 +80,11 @@ public class WinTop : WindowView<RENRINO.Unity.AutoGenerate.WinTopBehaviour>
            // The text is parsed back on the next update, so it must stay a plain integer with no
            // formatting.
            Behavior.Text_GoldCount.text = $"{(int)v}";
-       }, int.Parse(Behavior.Text_GoldCount.text), mM_Global.GetItemCount(EnumItemType.Gold), 1f);
+       }, int.Parse(Behavior.Text_GoldCount.text), mM_Global.GetItemCount((int)ExcelTable.TE_item.金币), 1f);
         DOTween.To(v =>
        {
            Behavior.Text_Gold2Count.text = $"{(int)v}";
-       }, int.Parse(Behavior.Text_Gold2Count.text), mM_Global.GetItemCount(EnumItemType.Gold2), 1f);
+       }, int.Parse(Behavior.Text_Gold2Count.text), mM_Global.GetItemCount((int)ExcelTable.TE_item.矿石), 1f);
     }
 
     private async void ShowBattleshipTip(string msg, int type)
@@ -101,6 +101,6 @@ public class WinTop : WindowView<RENRINO.Unity.AutoGenerate.WinTopBehaviour>
 
     private void OnClickHeadIconHandler()
     {
-        FrameWork.UIMgr.Open(EnumWindowId.eWinPlayerDetail);
+        FrameWork.UIMgr.Open((int)EnumWindowKey.eWinSetting);
     }
 }

@@ -155,7 +155,7 @@ namespace RENRINO.Unity.Project.Audio.Agent
         private bool mIsPlaying = false;
         private bool mIsPausing = false;
         private float mFadeSeconds = 0;
-        private Coroutine mFadeVolumeCoroutine = null;
+        private UnityEngine.Coroutine mFadeVolumeCoroutine = null;
 
         /// <summary>
         /// Derived from the intent flags plus the real AudioSource state. A stopped source with

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace RENRINO.Unity.Project.Event.Handler
 {
@@ -37,12 +38,34 @@ namespace RENRINO.Unity.Project.Event.Handler
             }
 
             /// <summary>
+            /// Combines the delegate into its target's slot; the target is the delegate's owner.
+            /// </summary>
+            private void AddCallback(TActionDelegate eventDelegate, byte index)
+            {
+                var targetFlag = GetTargetFlag(eventDelegate.Target);
+                if (!TargetCallBackDic.TryGetValue(targetFlag, out var callbacks))
+                {
+                    callbacks = new TActionDelegate[2];
+                    TargetCallBackDic.Add(targetFlag, callbacks);
+                }
+                callbacks[index] = (TActionDelegate)Delegate.Combine(callbacks[index], eventDelegate);
+            }
+
+            private void RemoveCallback(TActionDelegate eventDelegate, byte index)
+            {
+                if (TargetCallBackDic.TryGetValue(GetTargetFlag(eventDelegate.Target), out var callbacks))
+                {
+                    callbacks[index] = (TActionDelegate)Delegate.Remove(callbacks[index], eventDelegate);
+                }
+            }
+
+            /// <summary>
             /// Each target's callback array holds the persistent slot and the once slot; both run,
-            /// then the once slot is emptied.
+            /// then the once slot is emptied. A snapshot is walked, so callbacks may call On or Off.
             /// </summary>
             public void TriggerListener(params object[] args)
             {
-                foreach (var targetCallBack in TargetCallBackDic)
+                foreach (var targetCallBack in TargetCallBackDic.ToArray())
                 {
                     foreach (var callback in targetCallBack.Value)
                     {
@@ -98,6 +121,26 @@ namespace RENRINO.Unity.Project.Event.Handler
             private int TargetFlag { get; set; }
             private bool IsOnce { get; set; }
             private TFuncDelegate PersistentCallBack { get; set; }
+
+            /// <summary>
+            /// A key holds one func; a later listener replaces the earlier one.
+            /// </summary>
+            public void AddListener(TFuncDelegate funcDelegate, bool isOnce = false)
+            {
+                PersistentCallBack = funcDelegate;
+                TargetFlag = GetTargetFlag(funcDelegate.Target);
+                IsOnce = isOnce;
+            }
+
+            public TValue TriggerListener(params object[] args)
+            {
+                var callback = PersistentCallBack;
+                if (IsOnce)
+                {
+                    Clear();
+                }
+                return callback == null ? default : (TValue)callback.DynamicInvoke(args);
+            }
 
             public void RemoveListener()
             {

@@ -1,5 +1,4 @@
 using System;
-using RENRINO.Core.LoadExtension;
 using RENRINO.Core.Promise;
 using RENRINO.Unity.Project.UI.Event;
 using RENRINO.Unity.Project.UI.View;

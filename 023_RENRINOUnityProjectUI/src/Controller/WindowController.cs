@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using RENRINO.Core.Extension;
 using RENRINO.Core.Promise;
 using RENRINO.Unity.Core.Extension;
 using RENRINO.Unity.Project.Load;

@@ -10,18 +10,18 @@ namespace RENRINO.Unity.Project.UI.Event
     public class WindowViewEvent
     {
         public Func<Promise> DoLoad;
-        public Action DoOpen;
+        public System.Action DoOpen;
         public Func<Promise> DoPreShow;
-        public Action DoShow;
-        public Action DoPostShow;
-        public Action DoRegisterEvent;
+        public System.Action DoShow;
+        public System.Action DoPostShow;
+        public System.Action DoRegisterEvent;
         public Action<float> DoUpdate;
         public Action<float> DoFixedUpdate;
-        public Action DoUnregisterAction;
-        public Action DoPreHide;
-        public Action DoHide;
-        public Action DoClose;
-        public Action DoDestroy;
+        public System.Action DoUnregisterAction;
+        public System.Action DoPreHide;
+        public System.Action DoHide;
+        public System.Action DoClose;
+        public System.Action DoDestroy;
     }
 
     /// <summary>
@@ -31,7 +31,7 @@ namespace RENRINO.Unity.Project.UI.Event
     public class WindowActionEvent
     {
         public Func<Promise> DoShowAction;
-        public Action DoFixedShowingAction;
+        public System.Action DoFixedShowingAction;
         public Func<Promise> DoHideAction;
     }
 }

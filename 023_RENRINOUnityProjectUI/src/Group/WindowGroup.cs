@@ -72,8 +72,8 @@ namespace RENRINO.Unity.Project.UI.Group
         private static WindowGroup GetWinGroup(EnumWindowGroup windowGroup)
         {
             GroupDic.TryGetValue(windowGroup, out var win);
-            // eNone gets a Coexist group; eBase, eNormal and eFront each get their own Mutex
-            // group, so windows in different stacking groups never hide one another.
+            // eNone gets a Coexist group; every other group gets its own Mutex group, so windows
+            // in different stacking groups never hide one another.
             if (win == null)
             {
                 switch (windowGroup)
@@ -84,12 +84,13 @@ namespace RENRINO.Unity.Project.UI.Group
                     case EnumWindowGroup.eBase:
                     case EnumWindowGroup.eNormal:
                     case EnumWindowGroup.eFront:
+                    case EnumWindowGroup.eLevel1:
+                    case EnumWindowGroup.eLevel2:
+                    case EnumWindowGroup.eLevel3:
                         win = new Mutex();
                         break;
                 }
 
-                // Any enum value not in the switch leaves win null, and Add then stores that null,
-                // so the caller's Do call throws.
                 GroupDic.Add(windowGroup, win);
             }
 

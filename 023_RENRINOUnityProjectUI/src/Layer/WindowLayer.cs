@@ -28,7 +28,7 @@ namespace RENRINO.Unity.Project.UI.Layer
 
         public static Canvas Canvas => (RootLayer?.Behavior as WindowLayerBehavior_Root)?.Canvas;
 
-        internal static Action OnDestroy { get; set; }
+        internal static System.Action OnDestroy { get; set; }
 
         /// <summary>
         /// Layers registered before the root must already sit directly under it, or the root is

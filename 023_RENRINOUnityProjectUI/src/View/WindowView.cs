@@ -171,7 +171,7 @@ namespace RENRINO.Unity.Project.UI.View
         /// </summary>
         protected override float MaskAlpha => Helper.MaskAlpha;
 
-        protected Coroutine StartCoroutine(IEnumerator routine)
+        protected UnityEngine.Coroutine StartCoroutine(IEnumerator routine)
         {
             return Behavior.StartCoroutine(routine);
         }
@@ -179,7 +179,7 @@ namespace RENRINO.Unity.Project.UI.View
         {
             Behavior.StopCoroutine(routine);
         }
-        protected void StopCoroutine(Coroutine routine)
+        protected void StopCoroutine(UnityEngine.Coroutine routine)
         {
             Behavior.StopCoroutine(routine);
         }

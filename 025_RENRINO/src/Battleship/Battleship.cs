@@ -7,7 +7,7 @@ using System.Linq;
 using Battleship.Helper;
 using Battleship.Property;
 using Game;
-using Map;
+using static Map;
 using Quaternion = UnityEngine.Quaternion;
 
 #endregion
@@ -271,7 +271,7 @@ namespace Battleship
             }
 
             // Only one building per tile; a second placement is refused.
-            if (grid.Model.ConstructionType != EnumBattleshipGridConstructionType.none)
+            if (grid.Model.ConstructionType != EnumBattleshipGridConstructionType.eNone)
             {
                 return false;
             }
@@ -307,7 +307,7 @@ namespace Battleship
                 return false;
             }
 
-            if (grid.Model.ConstructionType == EnumBattleshipGridConstructionType.none)
+            if (grid.Model.ConstructionType == EnumBattleshipGridConstructionType.eNone)
             {
                 return false;
             }

@@ -164,7 +164,7 @@ namespace Battleship
             }
 
             // No building: show the ban tip if the cell bans building, and clear the defence tip.
-            if (EnumBattleshipGridConstructionShape.eNone == BattleshipGrid.Model.ConstructionType)
+            if (EnumBattleshipGridConstructionType.eNone == BattleshipGrid.Model.ConstructionType)
             {
                 SetBanBuildTipActive(BattleshipGrid.Model.IsBanBuild);
                 SetDefenseBuildTipActive(false);

@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 using System;
 using RENRINO.Unity.FrameWork;
 using Battleship;
-using RENRINO.SteeringBehaviour.Character;
 using UnityEngine.UI;
 using ExcelTable;
 using Game;

@@ -3,7 +3,7 @@ using Game;
 using UnityEngine;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.SDK;
-using GameFrameWork;
+using static GameFrameWork;
 
 namespace Bullet
 {

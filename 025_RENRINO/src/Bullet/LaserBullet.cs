@@ -3,7 +3,7 @@ using RENRINO.Unity.FrameWork;
 using ExcelTable;
 using UnityEngine;
 using RENRINO.Unity.SDK;
-using GameFrameWork;
+using static GameFrameWork;
 
 namespace Bullet
 {

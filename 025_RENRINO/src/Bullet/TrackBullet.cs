@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.SDK;
-using GameFrameWork;
+using static GameFrameWork;
 using ExcelTable;
 
 namespace Bullet

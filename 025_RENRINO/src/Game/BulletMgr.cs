@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using RENRINO.Core.ObjectPool;
 using RENRINO.Core.Promise;
-using RENRINO.Unity.Core.ScriptableObject.Runtime;
 using RENRINO.Unity.FrameWork;
 using ExcelTable;
-using Game.Bullet;
+using Bullet;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -20,7 +19,7 @@ public class BulletMgr {
     
     ObjectPool         BulletPool { get; } = new ObjectPool();
     private Bullet.Bullet[] BulletArray = Array.Empty<Bullet.Bullet>();
-    private List<Bullet.Bullet> TempBulletList = new List<Game.Bullet.Bullet>();
+    private List<Bullet.Bullet> TempBulletList = new List<Bullet.Bullet>();
 
     /// <summary>
     /// Bullet types other than 1, 2 and 3 create nothing and return null. A new bullet joins the

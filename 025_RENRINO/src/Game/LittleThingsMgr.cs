@@ -3,7 +3,7 @@ using RENRINO.Core.ObjectPool;
 using RENRINO.Core.Promise;
 using Battleship;
 using ExcelTable;
-using Game.Bullet;
+using Bullet;
 using Game.OtherReceiver;
 using UnityEngine;
 

@@ -160,7 +160,7 @@ namespace Battleship.Construction
         {
             this.Building = constructionID > 0 ? TD_building.Data(constructionID) : null;
             this.ConstructionType =
-                constructionID == 0 ? EnumBattleshipGridConstructionType.eNone : EnumBattleshipGridConstructionType.eConstruction;
+                constructionID == 0 ? EnumBattleshipGridConstructionType.eNone : EnumBattleshipGridConstructionType.eBuild;
 
             this.mAttack.Build = this.Building;
         }

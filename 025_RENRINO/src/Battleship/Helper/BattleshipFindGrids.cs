@@ -33,13 +33,13 @@ namespace Battleship.Helper
 					// are included.
 					return this.Battleship.MapGridList;
 				case 4:
-					return this.FindPeripheral();
+					return FindPeripheral();
 				case 3:
-					return this.FindEdge();
+					return FindEdge();
 				case 2:
-					return this.FindEmptyPlace();
+					return FindEmptyPlace();
 				case 5:
-				    return this.FindBottomEdge();
+				    return FindBottomEdge();
 			}
 
             Debug.LogError($"无法找到建筑id<{build.id}>的位置类型");

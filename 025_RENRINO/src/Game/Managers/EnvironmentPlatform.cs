@@ -1,6 +1,5 @@
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.UI;
-using Game.Scripts;
 using System;
 using UnityEngine;
 

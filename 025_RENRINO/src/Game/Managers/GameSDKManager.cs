@@ -3,7 +3,7 @@ using RENRINO.Unity.Core.ScriptableObject;
 using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.Report;
 using RENRINO.Unity.SDK;
-using RENRINO.Unity.SDK.User;
+using static RENRINO.Unity.SDK.User;
 using UnityEngine;
 
 namespace Game.Managers

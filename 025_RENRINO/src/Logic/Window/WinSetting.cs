@@ -3,10 +3,7 @@ using RENRINO.Unity.FrameWork;
 using RENRINO.Unity.Project.UI;
 using RENRINO.Unity.Project.UI.View;
 using RENRINO.Unity.SDK;
-using GameFrameWork;
-using Logic.Base;
-using Logic.Control;
-using Logic.Model;
+using static GameFrameWork;
 
 namespace Logic.Window
 {

@@ -1,6 +1,6 @@
 using RENRINO.Unity.Project.AD;
 using RENRINO.Unity.SDK;
-using RENRINO.Unity.SDK.Param.AD;
+using static RENRINO.Unity.SDK.Param.AD;
 
 namespace Game.Managers.SDKAdPlayer
 {

@@ -16,7 +16,7 @@ namespace RENRINO.SteeringBehaviour.Mono
         /// <summary>
         /// Degrees about the Z axis, for a 2D view lying in the XY plane.
         /// </summary>
-        public float Rotation { set => transform.rotation = Quaternion.AngleAxis(value, UnityEngine.Vector3.forward); }
+        public float Rotation { set => transform.rotation = UnityEngine.Quaternion.AngleAxis(value, UnityEngine.Vector3.forward); }
 
         public Vector3 Velocity { get; set; }
 

@@ -1,11 +1,10 @@
 using RENRINO.Core.Promise;
-using RENRINO.Unity.AD;
 using ByteDance.Union;
 using UnityEngine;
 
 namespace RENRINO.Unity.SDK
 {
-    public class OhayooRealName : ABS_RealName, IOhayoo.IRealName, ISDK.IRealName
+    public class OhayooRealName : ABS_RealName, ISDK.IRealName
     {
         public OhayooRealName() : base()
         {

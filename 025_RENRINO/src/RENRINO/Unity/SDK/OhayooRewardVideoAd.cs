@@ -1,6 +1,6 @@
 namespace RENRINO.Unity.SDK
 {
-    using Param.AD;
+    using static Param.AD;
     using ByteDance.Union;
     using LightGameSDK.Ad;
     using System;

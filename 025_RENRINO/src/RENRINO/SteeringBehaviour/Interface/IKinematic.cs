@@ -1,0 +1,11 @@
+namespace RENRINO.SteeringBehaviour.Interface
+{
+
+    /// <summary>
+    /// Marker shared by every kinematic: readers, writers, views and characters.
+    /// </summary>
+    public interface IKinematic
+    {
+    }
+
+}
