@@ -86,9 +86,7 @@ namespace RENRINO.Unity.SDK
 
             var sb = new System.Text.StringBuilder();
             sb.Append("{");
-            // userName goes in without quotes or escaping, so the payload is valid JSON only when
-            // userName already holds a JSON value such as a quoted string.
-            sb.Append("\"username\":" + userName);
+            sb.Append("\"username\":" + Newtonsoft.Json.JsonConvert.ToString(userName));
             sb.Append("}");
             string json = sb.ToString();
             LGSDKCore.AppLogService.OnEventV3("ohayoo_game_login", json);
@@ -120,8 +118,7 @@ namespace RENRINO.Unity.SDK
             var sb = new System.Text.StringBuilder();
             sb.Append("{");
             sb.Append($"\"initid\":{procedureKey},");
-            // procedureValue is inserted raw like userName, so it must already be a JSON value.
-            sb.Append("\"initname\":" + procedureValue + ",");
+            sb.Append("\"initname\":" + Newtonsoft.Json.JsonConvert.ToString(procedureValue) + ",");
             sb.Append("\"initresult\":1");
             sb.Append("}");
             string json = sb.ToString();
