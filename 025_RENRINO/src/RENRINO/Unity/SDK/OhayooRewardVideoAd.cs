@@ -220,6 +220,7 @@ namespace RENRINO.Unity.SDK
         public void OnRewardAdSkip()
         {
             Debug.Log("激励视频跳过回调");
+            this.RewardVideoParam?.OnSkip?.Invoke();
         }
     }
 }
