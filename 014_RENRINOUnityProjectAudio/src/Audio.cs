@@ -255,12 +255,12 @@ namespace RENRINO.Unity.Project.Audio
             return group == null;
         }
         /// <summary>
-        /// Does nothing for a group not yet created, so mute set before the group's first Play is
-        /// lost; the same holds for volume.
+        /// Creates the group when missing, so mute set before the group's first Play (the saved
+        /// setting at start) holds. Volume does nothing for a group not yet created.
         /// </summary>
         public void SetIsMuteGroup(string groupName, bool isMute)
         {
-            SoundGroup group = SoundGroup.GetGroup(groupName);
+            SoundGroup group = SoundGroup.GetOrAddGroup(groupName);
             if (group != null)
             {
                 group.IsMute = isMute;
