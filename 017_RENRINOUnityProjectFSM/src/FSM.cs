@@ -246,9 +246,9 @@ namespace RENRINO.Unity.Project.FSM {
 
         private void CheckNextState() {
             var nextStateName = CurState.DoFindNextState();
-            if (nextStateName != null) {
-                // A failed change is logged and retried on the next update while the condition
-                // still holds.
+            // A transfer already running to that state is not started again; any other failed
+            // change is logged and retried on the next update while the condition still holds.
+            if (nextStateName != null && nextStateName != CurState.CurTransfer?.NextState.Name) {
                 ChangeState(nextStateName);
             }
         }
