@@ -4,8 +4,8 @@ namespace RENRINO.Unity.Project.Http
     {
         /// <summary>
         /// Timeout used when a request param leaves TimeOut at 0; it is assigned directly to the
-        /// request's timeout.
+        /// request's timeout, which is in seconds.
         /// </summary>
-        public static int DefaultTimeOut => 2000;
+        public static int DefaultTimeOut => 2;
     }
 }

@@ -400,9 +400,11 @@ namespace RENRINO.Unity.Project.Http
                         {
                             string result = webRequest.downloadHandler.text;
                             Debug.LogWarning($"{httpRequireParam.RequestMethod}({webRequest.GetHashCode()})：{httpRequireParam.Url}的返回数据：{result}");
-                            // A reply that is not valid JSON for TResult makes DeserializeByJson
-                            // throw inside the callback, and resolve is then not called.
-                            TResult objResult = DeserializeByJson<TResult>(result);
+                            // A reply that is not valid JSON for TResult resolves with default,
+                            // like an error below.
+                            TResult objResult = default;
+                            try { objResult = DeserializeByJson<TResult>(result); }
+                            catch (JsonException e) { Debug.LogWarning($"{httpRequireParam.RequestMethod}({webRequest.GetHashCode()})：{httpRequireParam.Url}发生错误：{e.Message}"); }
 
                             resolve(objResult);
                         }
