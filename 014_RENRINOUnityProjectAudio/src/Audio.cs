@@ -185,19 +185,19 @@ namespace RENRINO.Unity.Project.Audio
             // agents.
             SoundGroup group = SoundGroup.GetGroup(soundId);
             group?.Pause(soundId, fadeOutSecond);
-            return group == null;
+            return group != null;
         }
         public bool Resume(uint soundId, float fadeInSecond = 0)
         {
             SoundGroup group = SoundGroup.GetGroup(soundId);
             group?.Resume(soundId, fadeInSecond);
-            return group == null;
+            return group != null;
         }
         public bool Stop(uint soundId, float fadeOutSecond = 0)
         {
             SoundGroup group = SoundGroup.GetGroup(soundId);
             group?.Stop(soundId, fadeOutSecond);
-            return group == null;
+            return group != null;
         }
         /// <summary>
         /// An unknown id reads as 0 here and in the other getters, which is the same as a real zero
@@ -232,7 +232,7 @@ namespace RENRINO.Unity.Project.Audio
         {
             SoundGroup group = SoundGroup.GetGroup(soundId);
             group?.SetPitch(soundId, pitch);
-            return group == null;
+            return group != null;
         }
 
         //音频组控制
@@ -240,27 +240,27 @@ namespace RENRINO.Unity.Project.Audio
         {
             SoundGroup group = SoundGroup.GetGroup(groupName);
             group?.PauseAll();
-            return group == null;
+            return group != null;
         }
         public bool ResumeGroup(string groupName)
         {
             SoundGroup group = SoundGroup.GetGroup(groupName);
             group?.ResumeAll();
-            return group == null;
+            return group != null;
         }
         public bool StopGroup(string groupName)
         {
             SoundGroup group = SoundGroup.GetGroup(groupName);
             group?.StopAll();
-            return group == null;
+            return group != null;
         }
         /// <summary>
-        /// Does nothing for a group not yet created, so mute set before the group's first Play is
-        /// lost; the same holds for volume.
+        /// Creates a group not yet made, so mute set before the group's first Play is kept; the
+        /// same holds for volume.
         /// </summary>
         public void SetIsMuteGroup(string groupName, bool isMute)
         {
-            SoundGroup group = SoundGroup.GetGroup(groupName);
+            SoundGroup group = SoundGroup.GetOrAddGroup(groupName);
             if (group != null)
             {
                 group.IsMute = isMute;
@@ -274,7 +274,7 @@ namespace RENRINO.Unity.Project.Audio
         }
         public void SetVolumeGroup(string groupName, float volume)
         {
-            SoundGroup group = SoundGroup.GetGroup(groupName);
+            SoundGroup group = SoundGroup.GetOrAddGroup(groupName);
             if (group != null)
             {
                 group.Volume = volume;

@@ -209,25 +209,31 @@ namespace RENRINO.Unity.Project.UI
             if (!IsRunOperationQueue)
             {
                 IsRunOperationQueue = true;
-                while (OperationQueue.Count > 0)
+                try
                 {
-                    operation = OperationQueue.Dequeue();
-                    if (operation.isOpen)
+                    while (OperationQueue.Count > 0)
                     {
-                        // The as-cast matches isOpen: OpenByQueue stores an Open param with isOpen
-                        // true and CloseByQueue a Close param with false.
-                        await Open(operation.winKey, operation.winParam as WindowParam.Open);
+                        operation = OperationQueue.Dequeue();
+                        if (operation.isOpen)
+                        {
+                            // The as-cast matches isOpen: OpenByQueue stores an Open param with isOpen
+                            // true and CloseByQueue a Close param with false.
+                            await Open(operation.winKey, operation.winParam as WindowParam.Open);
+                        }
+                        else
+                        {
+                            await Close(operation.winKey, operation.winParam as WindowParam.Close);
+                        }
+                        // If Open throws (unknown key), cb is never called and the error goes on to
+                        // the caller; the queue is still freed below, so the next queued call runs
+                        // what is left.
+                        operation.cb();
                     }
-                    else
-                    {
-                        await Close(operation.winKey, operation.winParam as WindowParam.Close);
-                    }
-                    // If Open throws (unknown key), cb is never called, that promise never
-                    // resolves, and IsRunOperationQueue stays true, so later queued operations
-                    // only pile up.
-                    operation.cb();
                 }
-                IsRunOperationQueue = false;
+                finally
+                {
+                    IsRunOperationQueue = false;
+                }
             }
         }
 

@@ -156,6 +156,7 @@ namespace RENRINO.Unity.Project.Load.GameObjectPoolSolution
             for (int i = 0; i < cacheCount; i++)
             {
                 gos[i] = UnActiveGameObjectQueue.Dequeue();
+                gos[i].transform.SetParent(null);
                 ActiveGameObjectSet.Add(gos[i]);
             }
 

@@ -4,6 +4,7 @@ namespace RENRINO.Unity.Project.Load.LoadSolution
     {
         private ILoadSolution AddressableLoadSolution { get; } = new AddressableLoadSolution();
         private ILoadSolution ResourceLoadSolution { get; } = new ResourcesLoadSolution();
+        private ILoadSolution AssetBundleLoadSolution { get; } = new AssetBundleLoadSolution();
 
         /// <summary>
         /// Prefix checks go resources, asset bundle, addressable; an url with no known prefix loads
@@ -18,8 +19,7 @@ namespace RENRINO.Unity.Project.Load.LoadSolution
 
             if (assetUrl.StartsWith(Constant.LoadAssetBundleKey))
             {
-                // The asset bundle route returns null here.
-                return default; // AssetBundle
+                return AssetBundleLoadSolution;
             }
 
             if (assetUrl.StartsWith(Constant.LoadAddressKey))
