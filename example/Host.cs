@@ -42,6 +42,7 @@ public static class Host
     /// <summary>The first active object of that name, searched through the scenes' objects.</summary>
     public static GameObject Find(string name)
     {
+        sRoots.RemoveAll(root => root == null);
         foreach (var root in sRoots)
         {
             var found = Find(root.transform, name);
@@ -80,8 +81,9 @@ public static class Host
     public static string Show()
     {
         var sb = new StringBuilder();
+        sRoots.RemoveAll(root => root == null);
         foreach (var root in sRoots)
-            if (root != null && root.GetComponent<Canvas>() != null) Print(root.transform, 0, sb);
+            if (root.GetComponent<Canvas>() != null) Print(root.transform, 0, sb);
         return sb.ToString();
     }
 

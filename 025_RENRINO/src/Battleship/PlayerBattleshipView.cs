@@ -28,15 +28,18 @@ namespace Battleship
         public new IBattleshipBuild Battleship 
         { 
             get { return (IBattleshipBuild)base.Battleship; }
-            set { base.Battleship = value; }
+            set { base.Battleship = value; this.buildView.Battleship = value; this.battleView.Battleship = value; }
         }
+        // The ship sets itself through the battle view interface (Battleship.SetView), so that
+        // path goes through the setter above too.
+        IBattleshipBattle IBattleshipBattleView.Battleship { get => base.Battleship; set => Battleship = (IBattleshipBuild)value; }
 
         public Numeric.Vector3 Velocity { get; set; }
         public float AngularVelocity { get; set; }
 
         /// <summary>
         /// The child views receive the battleship and camera before the base Awake runs; if the
-        /// battleship is not yet set here, they receive null.
+        /// battleship is not yet set here, the setter hands it to them when it is.
         /// </summary>
         void Awake()
 		{
