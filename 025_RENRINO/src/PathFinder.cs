@@ -25,8 +25,8 @@ public class PathFinder
         public MapGridPos Pos { get{ return Grid.Pos; } }
 
         /// <summary>
-        /// G is filled from CalculateG on the single step from ParentNode. It is not summed along
-        /// the path.
+        /// G is the cost summed along the path from the start: ParentNode's G plus CalculateG on
+        /// the step from it.
         /// </summary>
         public int G { get; set; }
         public int H { get; set; }
@@ -41,7 +41,7 @@ public class PathFinder
     /// </summary>
     internal class Finder<T> where T : MapGrid, new()
     {
-        public Map<T> Map { get; protected set; }
+        public Map<T> Map { get; internal set; }
     
         internal virtual bool CanSuperMap(Map<T> map)
         {
@@ -139,7 +139,7 @@ public class PathFinder
                 var grid = aroundGrids[i];
                 Node node = new Node();
                 node.Grid = grid;
-                node.G = CalculateG(centerNode.Pos, node.Pos);
+                node.G = centerNode.G + CalculateG(centerNode.Pos, node.Pos);
                 node.H = CalculateH(node.Pos, targetNode.Pos);
                 node.ParentNode = centerNode;
                 aroundNodes.Add(node);
@@ -224,7 +224,7 @@ public class PathFinder
         }
     
         /// <summary>
-        /// For dx=3 and dy=1: min=1 and max=3, so 10*1 + 14*2 = 38.
+        /// For dx=3 and dy=1: min=1 and max=3, so 14*1 + 10*2 = 34.
         /// </summary>
         protected override int CalculateH(MapGridPos gridPos1, MapGridPos gridPos2)
         {
@@ -233,7 +233,7 @@ public class PathFinder
             int min = System.Math.Min(xLen, yLen);
             int max = System.Math.Max(xLen, yLen);
         
-            return COST_STAIGHT * min + (COST_STAIGHT + 4) * (max - min);
+            return COST_DIAGONAL * min + COST_STAIGHT * (max - min);
         }
 
         /// <summary>
@@ -389,9 +389,8 @@ public class PathFinder
     
         protected override int CalculateH(MapGridPos gridPos1, MapGridPos gridPos2)
         {
-            // Only the x distance is multiplied by 10. For example, dx=2 and dy=3 give 20 + 3 =
-            // 23.
-            return COST_STAIGHT * System.Math.Abs(gridPos1.x - gridPos2.x) + System.Math.Abs(gridPos1.y - gridPos2.y);
+            // Both distances cost 10 a step. For example, dx=2 and dy=3 give 20 + 30 = 50.
+            return COST_STAIGHT * (System.Math.Abs(gridPos1.x - gridPos2.x) + System.Math.Abs(gridPos1.y - gridPos2.y));
         }
     }
     

@@ -41,6 +41,10 @@ public class PathFinder<T> where T : class, IPathFinderMapGridModel
             
             throw new PathFinderException(string.Format("{0}寻路者不支持{1}地图类型的寻路", finderType, mapType));
         }
+        if (mFinder != null)
+        {
+            mFinder.Map = map;
+        }
     }
 
     public MapGrid<T>[] FindPath(MapGrid startGrid, MapGrid endGrid)
