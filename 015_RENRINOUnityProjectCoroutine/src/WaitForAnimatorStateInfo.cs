@@ -5,13 +5,16 @@ namespace RENRINO.Unity.Project.Coroutine {
     public class WaitForAnimatorStateInfo : IEnumerator {
 
         /// <summary>
-        /// AnimatorStateInfo is a struct, so this field holds the value passed to the constructor.
+        /// AnimatorStateInfo is a struct, a copy that never changes, so the state is read afresh
+        /// from the animator at each check.
         /// </summary>
-        private AnimatorStateInfo mAnimatorStateInfo;
+        private Animator mAnimator;
+        private int mLayerIndex;
 
-        public WaitForAnimatorStateInfo ( AnimatorStateInfo animatorStateInfo ) {
+        public WaitForAnimatorStateInfo ( Animator animator, int layerIndex = 0 ) {
 
-            mAnimatorStateInfo = animatorStateInfo;
+            mAnimator = animator;
+            mLayerIndex = layerIndex;
         }    // WaitForAnimatorStateInfo( )
 
         public object Current => null;
@@ -21,7 +24,7 @@ namespace RENRINO.Unity.Project.Coroutine {
         /// finishes.
         /// </summary>
         public bool MoveNext( ) {
-            return mAnimatorStateInfo.normalizedTime < 1.0f; 
+            return mAnimator.GetCurrentAnimatorStateInfo( mLayerIndex ).normalizedTime < 1.0f; 
         }    // MoveNext
 
         public void Reset ( ) {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Animator, Animation and their clips/states (engine not available here): nothing animates; every state reports itself finished.
+// Stand-in for UnityEngine's Animator, Animation and their clips/states (engine not available here): nothing animates; every state reports itself finished unless a test sets how far it has played.
 using System.Collections;
 
 namespace UnityEngine
@@ -30,11 +30,17 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public void Play(string stateName) { }
+
+        /// <summary>Stand-in hook: how far the current state has played (1 = to its end, the default).</summary>
+        public float StateNormalizedTime { get; set; } = 1f;
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { m_NormalizedTime = StateNormalizedTime };
     }
 
     public struct AnimatorStateInfo
     {
+        internal float m_NormalizedTime;
         /// <summary>1: the state has played to its end.</summary>
-        public float normalizedTime => 1f;
+        public float normalizedTime => m_NormalizedTime;
     }
 }
