@@ -40,9 +40,8 @@ namespace RENRINO.Unity.Core.Extension.Dictionary
                 //取出原值并移除原值对应的key
                 TValue originalValue = Dic[key];
                 Dic[key] = value;
-                // Removing the key can leave an empty set for the old value, so TryGetKeys may
-                // then return true with an empty array.
-                VToKeySet[originalValue].Remove(key);
+                // A value left with no key is dropped, so TryGetKeys then returns false.
+                RemoveKeyOfValue(key, originalValue);
                 //添加对应新值和key
                 if (!VToKeySet.ContainsKey(value))
                 {
@@ -159,11 +158,18 @@ namespace RENRINO.Unity.Core.Extension.Dictionary
             bool bSucceeded = Dic.Remove(key, out value);
             if (bSucceeded)
             {
-                // The value's key set is kept even when it becomes empty.
-                VToKeySet[value].Remove(key);
+                RemoveKeyOfValue(key, value);
             }
 
             return bSucceeded;
+        }
+
+        private void RemoveKeyOfValue(TKey key, TValue value)
+        {
+            if (VToKeySet[value].Remove(key) && VToKeySet[value].Count == 0)
+            {
+                VToKeySet.Remove(value);
+            }
         }
 
         /// <summary>

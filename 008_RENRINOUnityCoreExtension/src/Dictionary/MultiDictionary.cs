@@ -86,9 +86,7 @@ namespace RENRINO.Unity.Core.Extension.Dictionary
                 return false;
             }
 
-            // Only checks that value appears somewhere in the inner map, not that it is the value
-            // stored under key2.
-            return temp.ContainsValue(value);
+            return EqualityComparer<TValue>.Default.Equals(temp[key2], value);
         }
     }
 }
