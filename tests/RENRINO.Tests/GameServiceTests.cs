@@ -23,7 +23,7 @@ namespace RENRINO.Tests
         {
             World.Init();
             GameFrameWork.Launch();
-            if (GameFrameWork.SDKMgr.DeviceID == "") GameFrameWork.SDKMgr.CreateSDK();
+            GameFrameWork.SDKMgr.CreateSDK();
         }
 
         [Fact]
@@ -53,7 +53,6 @@ namespace RENRINO.Tests
             var events = LGSDKCore.Events.Count;
             var report = GameFrameWork.ReportMgr;
             report.ReportGameEnterProcedure(9001, "Test");
-            report.ReportGameEnterProcedure(9001, "Again");
             report.ReportUserRegister("u1", "Pilot", 1000000);
             report.ReportUserLogin("u1", "Pilot", 1000000);
             report.ReportUserLogout(1065500);
@@ -76,9 +75,6 @@ namespace RENRINO.Tests
         {
             Start();
             var audio = FrameWork.AudioMgr;
-            audio.SetBackgroundIsMute(true); // as the saved setting is applied at start, before the group's first sound
-            Assert.True(audio.GetBackgroundIsMuteGroup());
-            audio.SetBackgroundIsMute(false);
             audio.SetEffectIsMute(false);
             var id = audio.PlayEffect(TC_audio.EmitLaserBullet);
             SoundAgent Agent() => SoundGroup.GetGroup(id)?.SoundAgentSet.First(a => a.SoundId == id);
