@@ -77,7 +77,7 @@ public static class Host
         return go != null;
     }
 
-    /// <summary>The active UI tree, one object a line, with the text each one shows.</summary>
+    /// <summary>The active UI tree, one object a line, with the text each one shows and each toggle's state.</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -93,6 +93,8 @@ public static class Host
         var text = t.GetComponent<Text>();
         sb.Append(' ', depth * 2).Append(t.name);
         if (text != null && text.text != "") sb.Append(": ").Append(text.text);
+        var toggle = t.GetComponent<Toggle>();
+        if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
         sb.AppendLine();
         foreach (var child in Children(t)) Print(child, depth + 1, sb);
     }
