@@ -32,10 +32,11 @@ namespace RENRINO.Tests
 
         internal static bool WaitFor(Func<bool> done, int ms = 3000)
         {
-            // TimeTask's polling loop resumes on the context it starts on; here no loop drains one.
+            // TimeTask's polling loop resumes on the context it starts on: none here, or the
+            // player loop's when a launch in this process started it first, so the loop is stepped.
             SynchronizationContext.SetSynchronizationContext(null);
             var end = DateTime.Now.AddMilliseconds(ms);
-            while (!done() && DateTime.Now < end) Thread.Sleep(2);
+            while (!done() && DateTime.Now < end) { Thread.Sleep(2); UnityEngine.EngineLoop.Step(); }
             return done();
         }
 

@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using ExcelTable;
+using ByteDance.Union;
+using RENRINO.Unity.FrameWork;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace RENRINO.Tests
+{
+    /// <summary>
+    /// The game launches once a process, so the launch tests share one, started as the player
+    /// starts it. The device is a certified minor, so the launch stops at the real-name check: what
+    /// the screen shows there is kept for the real-name test. A start click as an adult goes on.
+    /// </summary>
+    public class LaunchFixture
+    {
+        public string RealNameScreen { get; }
+        public int RealNameChecks { get; }
+        public bool AgeTipReachedSdk { get; }
+        public string LastProgress { get; private set; }
+
+        public LaunchFixture()
+        {
+            World.Init();
+            LGRealNameService.CertifiedAdult = false;
+            EngineLoop.FrameTick += () => LastProgress = Host.Find("LoadProgressStr")?.GetComponent<Text>().text ?? LastProgress;
+            Host.CreateFirstScene();
+            World.Until(() => Host.Show().Contains("实名认证失败"), 20);
+            RealNameScreen = Host.Show();
+            RealNameChecks = LGSDKCore.Calls.Count(c => c.StartsWith("CheckDeviceRealName"));
+            Host.Click("AgeTip");
+            AgeTipReachedSdk = LGSDKCore.Calls.Last().StartsWith("OpenAgeTip");
+        }
+
+        public void ToGame()
+        {
+            LGRealNameService.CertifiedAdult = true;
+            Host.Click("Start");
+            World.Until(() => Host.Find("WinBattle_1") != null && Host.Find("WinLaunch_1") == null, 20);
+        }
+    }
+
+    public class LaunchTests : IClassFixture<LaunchFixture>
+    {
+        readonly LaunchFixture mLaunch;
+
+        public LaunchTests(LaunchFixture launch) { mLaunch = launch; }
+
+        [Fact]
+        public void Launch_GoesFromMainToTheGameScreen()
+        {
+            mLaunch.ToGame();
+
+            Assert.IsType<Procedure_Game>(FrameWork.ProcedureMgr.CurProcedureState());
+            Assert.Equal("进入游戏   (100%)", mLaunch.LastProgress);
+            var screen = Host.Show();
+            Assert.Contains("WinTop_1", screen);
+            Assert.Contains("WinBattle_1", screen);
+            Assert.DoesNotContain("WinLaunch", screen);
+            Assert.Contains("Hp: 1450", screen);
+            Assert.True(World.Until(() => Host.Show().Contains("GoldCount: 100000") && Host.Show().Contains("Gold2Count: 100000"), 3));
+        }
+
+        [Fact]
+        public void RealName_CertifiedMinor_ShowsTipAndStart_AndStartChecksAgain()
+        {
+            Assert.Contains("实名认证失败", mLaunch.RealNameScreen);
+            Assert.Contains("Start", mLaunch.RealNameScreen);
+            Assert.True(mLaunch.AgeTipReachedSdk);
+
+            mLaunch.ToGame();
+
+            Assert.Equal(mLaunch.RealNameChecks + 1, LGSDKCore.Calls.Count(c => c.StartsWith("CheckDeviceRealName")));
+            Assert.IsType<Procedure_Game>(FrameWork.ProcedureMgr.CurProcedureState());
+        }
+
+        [Fact]
+        public void Tables_ReadFromTDJson_AndAMissingRowThrows()
+        {
+            Assert.Equal(0, TD_building.Data(Game.GameDefine.TerrainId).hp);
+            Assert.Equal("安装了{0}", TD_warning.Data(107).content);
+
+            var e = Assert.ThrowsAny<Exception>(() => TD_building.Data(9999));
+            Assert.Equal("表<TD_building>没有Key<9999>的数据", e.Message);
+            Assert.Null(TD_building.DataOrNull(9999));
+        }
+
+        [Fact]
+        public void Offline_ShowsTheTipAndQuitsAfterItsWait()
+        {
+            Application.ReachabilityOverride = NetworkReachability.NotReachable;
+            try
+            {
+                typeof(Procedure_SDK).GetMethod("CheckNet", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new Procedure_SDK(), null);
+
+                Assert.True(World.Until(() => Host.Show().Contains("网络未连接"), 2));
+                Assert.False(EngineLoop.IsQuitting);
+                Assert.True(World.Until(() => EngineLoop.IsQuitting, 5));
+            }
+            finally
+            {
+                // A quit stops the time tasks for good (FrameWork's OnApplicationQuit); the tests
+                // after this one in the process need them, so once the old polling pass has seen
+                // the stop, polling is started again.
+                Application.ReachabilityOverride = null;
+                EngineLoop.RunFor(0.05f);
+                var timeTask = typeof(RENRINO.Core.TimeTask.TimeTask).Assembly.GetType("RENRINO.Core.TimeTask.TimeTaskController");
+                timeTask.GetField("sIsRunning", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+                timeTask.GetMethod("RunAction", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            }
+        }
+    }
+}
