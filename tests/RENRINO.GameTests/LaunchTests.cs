@@ -8,22 +8,26 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RENRINO.Tests
 {
     /// <summary>
-    /// The game launches once a process, so the launch tests share one, started as the player
-    /// starts it. The device is a certified minor, so the launch stops at the real-name check: what
-    /// the screen shows there is kept for the real-name test. A start click as an adult goes on.
+    /// The game starts once a process, as the player starts it. The device is a certified minor, so
+    /// the launch stops at the real-name check: what the screen shows there is kept. A start click
+    /// as an adult goes on to the game screen, where every game test begins.
     /// </summary>
-    public class LaunchFixture
+    internal static class GameStart
     {
-        public string RealNameScreen { get; }
-        public int RealNameChecks { get; }
-        public bool AgeTipReachedSdk { get; }
-        public string LastProgress { get; private set; }
+        public static string RealNameScreen, LastProgress;
+        public static int RealNameChecks, ChecksAfterStart;
+        public static bool AgeTipReachedSdk;
+        static bool sStarted;
 
-        public LaunchFixture()
+        public static void Run()
         {
+            if (sStarted) return;
+            sStarted = true;
             World.Init();
             LGRealNameService.CertifiedAdult = false;
             EngineLoop.FrameTick += () => LastProgress = Host.Find("LoadProgressStr")?.GetComponent<Text>().text ?? LastProgress;
@@ -33,48 +37,36 @@ namespace RENRINO.Tests
             RealNameChecks = LGSDKCore.Calls.Count(c => c.StartsWith("CheckDeviceRealName"));
             Host.Click("AgeTip");
             AgeTipReachedSdk = LGSDKCore.Calls.Last().StartsWith("OpenAgeTip");
-        }
-
-        public void ToGame()
-        {
             LGRealNameService.CertifiedAdult = true;
             Host.Click("Start");
             World.Until(() => Host.Find("WinBattle_1") != null && Host.Find("WinLaunch_1") == null, 20);
+            ChecksAfterStart = LGSDKCore.Calls.Count(c => c.StartsWith("CheckDeviceRealName"));
         }
     }
 
-    public class LaunchTests : IClassFixture<LaunchFixture>
+    public class LaunchTests
     {
-        readonly LaunchFixture mLaunch;
-
-        public LaunchTests(LaunchFixture launch) { mLaunch = launch; }
+        public LaunchTests() { GameStart.Run(); }
 
         [Fact]
         public void Launch_GoesFromMainToTheGameScreen()
         {
-            mLaunch.ToGame();
-
             Assert.IsType<Procedure_Game>(FrameWork.ProcedureMgr.CurProcedureState());
-            Assert.Equal("进入游戏   (100%)", mLaunch.LastProgress);
+            Assert.Equal("进入游戏   (100%)", GameStart.LastProgress);
             var screen = Host.Show();
             Assert.Contains("WinTop_1", screen);
             Assert.Contains("WinBattle_1", screen);
             Assert.DoesNotContain("WinLaunch", screen);
-            Assert.Contains("Hp: 1450", screen);
-            Assert.True(World.Until(() => Host.Show().Contains("GoldCount: 100000") && Host.Show().Contains("Gold2Count: 100000"), 3));
+            Assert.True(World.Until(() => Host.Show().Contains("Hp: 1450") && Host.Show().Contains("GoldCount: 100000") && Host.Show().Contains("Gold2Count: 100000"), 3), Host.Show());
         }
 
         [Fact]
         public void RealName_CertifiedMinor_ShowsTipAndStart_AndStartChecksAgain()
         {
-            Assert.Contains("实名认证失败", mLaunch.RealNameScreen);
-            Assert.Contains("Start", mLaunch.RealNameScreen);
-            Assert.True(mLaunch.AgeTipReachedSdk);
-
-            mLaunch.ToGame();
-
-            Assert.Equal(mLaunch.RealNameChecks + 1, LGSDKCore.Calls.Count(c => c.StartsWith("CheckDeviceRealName")));
-            Assert.IsType<Procedure_Game>(FrameWork.ProcedureMgr.CurProcedureState());
+            Assert.Contains("实名认证失败", GameStart.RealNameScreen);
+            Assert.Contains("Start", GameStart.RealNameScreen);
+            Assert.True(GameStart.AgeTipReachedSdk);
+            Assert.Equal(GameStart.RealNameChecks + 1, GameStart.ChecksAfterStart);
         }
 
         [Fact]
