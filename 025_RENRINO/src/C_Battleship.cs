@@ -259,7 +259,7 @@ public class C_Battleship : Control
     {
         Battleship.PlayerBattleship battleship = Game.BattleshipMgr.Instance.GetPlayerBattleship();
         // The ship may not exist yet, so the joystick input is dropped when there is none.
-        battleship?.Move(direction);
+        battleship?.Move(power);
     }
 
     public void OnRockerEndDragHandler()

@@ -90,11 +90,10 @@ public class Rocker : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, IDr
     {
         if (!IsDraging)
             return;
-        // When there is no movement, magnitude is 0 and direction becomes NaN, which is then sent
-        // to listeners.
+        // When there is no movement, magnitude is 0 and the direction is zero.
         var deltaPosition = (Vector2)GetTouchPosition(eventData) - StartDragPosition;
         var magnitude = deltaPosition.magnitude;
-        var direction = deltaPosition / magnitude;
+        var direction = magnitude > 0 ? deltaPosition / magnitude : Vector2.zero;
         // Power grows linearly up to PowerRadius and is clamped to 1 beyond it. For example,
         // 50/100 gives 0.5.
         var power = magnitude > PowerRadius ? 1f : magnitude / PowerRadius;

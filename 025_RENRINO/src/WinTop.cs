@@ -61,7 +61,7 @@ public class WinTop : WindowView<RENRINO.Unity.AutoGenerate.WinTopBehaviour>
     private void UpdateFixedProperty()
     {
         // Values are read again from the model on every property update event.
-        Behavior.Text_Hp.text = mM_Battleship.PlayerBattleshipProperty.TotalHp.ToString();
+        Behavior.Text_Hp.text = mM_Battleship.PlayerBattleshipProperty.CurHp.ToString();
         Behavior.Text_Attack.text = mM_Battleship.PlayerBattleshipProperty.CurAttack.ToString();
         Behavior.Text_Defense.text = mM_Battleship.PlayerBattleshipProperty.CurDefense.ToString();
         Behavior.Text_Energy.text = mM_Battleship.PlayerBattleshipProperty.CurEnergy.ToString();

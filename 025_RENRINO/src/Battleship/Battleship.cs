@@ -166,8 +166,7 @@ namespace Battleship
 
             //update kinematic
             Kinematic.Update(dt);
-            // The z component is taken from the rotation's z, not from the kinematic.
-            WorldPosition = new(Kinematic.Position.X, Kinematic.Position.Y, WorldRotation.z);
+            WorldPosition = new(Kinematic.Position.X, Kinematic.Position.Y, Kinematic.Position.Z);
             // Kinematic rotation is offset by GameDefine.InitWorldRotation so a zero heading maps
             // to the art's rest angle.
             WorldRotation = Quaternion.AngleAxis(Kinematic.Rotation - GameDefine.InitWorldRotation,
@@ -427,9 +426,9 @@ namespace Battleship
                 var providerGrid = GetMapGrid(providerId);
                 if (providerGrid != null && providerGrid.DamageConstruction(damage))
                 {
-                    // Once a provider has absorbed the hit, each tile in this tile's defense set
-                    // drops its link to that provider.
-                    foreach (var defenseId in grid.Model.DefenseGridIdSet)
+                    // Once a provider has absorbed the hit, each tile it defends drops its link to
+                    // that provider.
+                    foreach (var defenseId in providerGrid.Model.DefenseGridIdSet)
                     {
                         var defenseGrid = GetMapGrid(defenseId);
                         defenseGrid.BreakDefense(providerId);

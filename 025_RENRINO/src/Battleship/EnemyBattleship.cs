@@ -56,7 +56,7 @@ namespace Battleship
 
         public async Promise LoadView(Transform parent)
         {
-            var prefab = await FrameWork.LoadMgr.Load<GameObject>(EMENY_BATTLESHIP_PREFAB_URL);
+            var prefab = await FrameWork.LoadMgr.LoadGameObject(EMENY_BATTLESHIP_PREFAB_URL);
 
             GameObject root = prefab;
 
@@ -83,7 +83,7 @@ namespace Battleship
             // 卸载资源
             if (null != View.GameObject)
             {
-                FrameWork.LoadMgr.Unload(View.GameObject);
+                FrameWork.LoadMgr.UnloadGameObject(View.GameObject);
             }
 
             // 置空

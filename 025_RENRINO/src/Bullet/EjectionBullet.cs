@@ -21,7 +21,7 @@ namespace Bullet
         Quaternion mRotation = Quaternion.identity;
 
 
-        int mBattleshipReceiverId;
+        int mBattleshipAttackerId;
         protected override void InitEmitData()
         {
             var targetPos = Receiver.Position;
@@ -37,11 +37,8 @@ namespace Bullet
             mPosition = sourcePos;
             mRotation = rotation;
 
-            // Kept so that hit tests skip this battleship; 0 is used when the receiver is not a
-            // battleship.
-            mBattleshipReceiverId = Receiver is IBattleshipReceiver battleship
-                ? battleship.BattleshipId
-                : 0;
+            // Kept so that hit tests skip the attacker's own battleship.
+            mBattleshipAttackerId = Attacker.BattleshipId;
         }
 
         protected override void InitView()
@@ -73,7 +70,7 @@ namespace Bullet
         {
             // Any closest receiver can be hit, not only the target aimed at, so the receiver is
             // replaced with whatever is found here.
-            IReceiver receiver = BattleMgr.Instance.FindClosestReceiver(mPosition, mBattleshipReceiverId);
+            IReceiver receiver = BattleMgr.Instance.FindClosestReceiver(mPosition, mBattleshipAttackerId);
             mIsImpact = false;
             if (receiver == null)
                 return mIsImpact;

@@ -87,8 +87,8 @@ namespace Bullet
 
         public override bool IsImpactDestroy()
         {
-            // Calls IsImpact again, so a hit can play its sound twice.
-            return IsImpact();
+            // The same test as IsImpact, without its sound.
+            return (Receiver.Position - mPosition).sqrMagnitude <= TdBullet.hitSqrRange;
         }
     }
 }

@@ -76,16 +76,17 @@ public class BattleMgr {
     }
 
     /// <summary>
-    /// Hit test for a bullet sent at a receiver of ship battleshipId: the closest live building of
-    /// that ship, or with 0 (the receiver was no ship) the closest little thing within attackRange.
+    /// Hit test for a bullet fired from ship battleshipId: the closest live building of any other
+    /// ship, or the closest little thing within attackRange if that is closer. Null if there is none.
     /// </summary>
     public IReceiver FindClosestReceiver(Vector3 position, int battleshipId) {
-        if (battleshipId == 0) {
-            return LittleThingsMgr.Instance.FindClosestReceiver(position);
+        IReceiver target = LittleThingsMgr.Instance.FindClosestReceiver(position);
+        float     minSqr = target == null ? float.MaxValue : (target.Position - position).sqrMagnitude;
+        var       player = BattleshipMgr.Instance.GetPlayerBattleship();
+        if (player.Id != battleshipId) FindClosest(player, position, ref target, ref minSqr);
+        foreach (var enemy in BattleshipMgr.Instance.EnemyList) {
+            if (enemy.Id != battleshipId) FindClosest(enemy, position, ref target, ref minSqr);
         }
-        IReceiver target = null;
-        float     minSqr = float.MaxValue;
-        FindClosest(BattleshipMgr.Instance.GetBattleship(battleshipId), position, ref target, ref minSqr);
         return target;
     }
 

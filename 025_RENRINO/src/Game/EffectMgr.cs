@@ -55,7 +55,7 @@ public class EffectMgr {
             // p1.
             s.Append(go.transform.DOPath(Bezier2Path(p1,p3,p2,30), 1f));
             s.onComplete = () => {
-                FrameWork.LoadMgr.Unload(go);
+                FrameWork.LoadMgr.UnloadGameObject(go);
             };
             s.Play();
         }

@@ -85,7 +85,7 @@ public class LittleThingsMgr {
     
 
     /// <summary>
-    /// Returns the nearest receiver only if it is strictly within attackRange. With no receivers
+    /// Returns the nearest live receiver only if it is strictly within attackRange. With no receivers
     /// the distance stays 0, but results is null, so null is returned.
     /// </summary>
     public IOtherReceiver FindClosestReceiver(Vector3 position) {
@@ -93,6 +93,7 @@ public class LittleThingsMgr {
         IOtherReceiver results = null;
 
         foreach (var receiver in OtherReceiverDic.Values) {
+            if (receiver.IsDestroy) continue;
             float flag=(position - receiver.Position).sqrMagnitude;
             if(results == null || flag < minSqrMagnitude) {
                 results        = receiver;

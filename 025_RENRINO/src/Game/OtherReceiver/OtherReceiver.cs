@@ -51,7 +51,7 @@ namespace Game.OtherReceiver
             if (null != View) {
                 UnloadView();
             }
-            GameObject prefab = await FrameWork.LoadMgr.Load<GameObject>(OTHER_RECEIVER_PREFAB_URL);
+            GameObject prefab = await FrameWork.LoadMgr.LoadGameObject(OTHER_RECEIVER_PREFAB_URL);
             if (!IsDestroy) {
                 prefab.transform.SetParent(parent);
                 prefab.SetActive(true);
@@ -62,13 +62,13 @@ namespace Game.OtherReceiver
                 SetScale(Scale);
             }
             else {
-                FrameWork.LoadMgr.Unload(prefab);
+                FrameWork.LoadMgr.UnloadGameObject(prefab);
             }
         }
 
         public void UnloadView() {
             if (null == View) return;
-            FrameWork.LoadMgr.Unload(View.gameObject);
+            FrameWork.LoadMgr.UnloadGameObject(View.gameObject);
             View = null;
         }
 

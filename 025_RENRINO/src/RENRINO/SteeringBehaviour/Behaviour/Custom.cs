@@ -4,13 +4,14 @@ using RENRINO.SteeringBehaviour.Core;
 namespace RENRINO.SteeringBehaviour.Behaviour
 {
     /// <summary>
-    /// Steers along a direction given from outside, such as a joystick, at the character's
+    /// Steers along a direction given from outside, such as a joystick, at up to the character's
     /// MaxSpeed; a zero direction brakes to a stop.
     /// </summary>
     public class Custom : Core.Behaviour
     {
         /// <summary>
-        /// Only the direction counts, not the length. A zero or NaN vector means no input.
+        /// A length below 1 (the joystick's power) scales MaxSpeed down; a longer one counts as 1.
+        /// A zero or NaN vector means no input.
         /// </summary>
         public Vector3 Direction { get; set; }
 
@@ -24,7 +25,7 @@ namespace RENRINO.SteeringBehaviour.Behaviour
             // Written so that NaN also takes the braking branch.
             if (length > 0)
             {
-                Vector3 targetVelocity = Character.MaxSpeed / length * Direction;
+                Vector3 targetVelocity = Character.MaxSpeed / System.Math.Max(length, 1) * Direction;
                 steer.Acceleration = KinematicHelper.FormatAcceleration((targetVelocity - Character.Velocity) / TimeToTarget, MaxAcceleration);
             }
             else if (!KinematicHelper.IsStop(Character.Velocity))
