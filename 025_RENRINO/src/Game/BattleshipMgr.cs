@@ -93,6 +93,8 @@ public class BattleshipMgr {
         enemy.SetSpawnPosition(Player.WorldPosition, TC_global.RadarRange);
         enemy.SetArriveTarget(Player.Kinematic);
         enemy.EnterBattleMode();
+        // Places the ship (and its grids) at the spawn point before its view or turrets use it.
+        enemy.Update(0);
         enemy.LoadView(GameContainer.Instance.enemyContainer.transform);
         EnemyList.Add(enemy);
         mRadarList.Add(new Radar(enemy));
