@@ -28,6 +28,7 @@ namespace RENRINO.Tests
             for (var i = 0; i < 9 && Ships.GetCloseEnemyBattleship() is { } enemy; i++) Destroy(enemy);
             Assert.Null(Ships.GetCloseEnemyBattleship());
             for (var i = 0; i < 99 && LittleThingsMgr.Instance.FindClosestReceiver(Player.WorldPosition) is { } small; i++) LittleThingsMgr.Instance.DestroyReceiver(small);
+            BulletMgr.Instance.ClearBullet();
             Player.Repair();
             return Player;
         }
