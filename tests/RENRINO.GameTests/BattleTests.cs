@@ -22,8 +22,7 @@ namespace RENRINO.Tests
         /// <summary>The game screen once per process, through the program's own start; no enemies or small targets near.</summary>
         static PlayerBattleship Launch()
         {
-            World.Init();
-            if (GameController.Instance == null) Host.CreateFirstScene();
+            GameStart.Run();
             Assert.True(World.Until(() => Win("") != null && Player != null, 30));
             for (var i = 0; i < 9 && Ships.GetCloseEnemyBattleship() is { } enemy; i++) Destroy(enemy);
             Assert.Null(Ships.GetCloseEnemyBattleship());
