@@ -19,7 +19,7 @@ public class C_Battleship : Control
     private const string FREE_BATTLESHIP_PART = "LOCAL_STORAGE_BATTLESHIP_PART";
 
     private M_Battleship mBattleship => MVC.GetModel<M_Battleship>();
-    private M_Global mGlobal => MVC.GetModel<M_Global>();
+    private C_Global cGlobal => MVC.GetControl<C_Global>();
 
     /// <summary>
     /// Free counts are loaded here, before any event handler is registered in OnInitFinish, so
@@ -277,7 +277,7 @@ public class C_Battleship : Control
         var build = TD_building.Data(battleshipPartId);
         // ReduceItem leaves the balance unchanged when there is not enough, so a failed purchase
         // spends nothing.
-        if (!mGlobal.ReduceItem(1, build.cost))
+        if (!cGlobal.ReduceItem(Logic.Define.Item.Get(1, build.cost)))
         {
             var warning = TD_warning.Data(109);
             if (!string.IsNullOrEmpty(warning?.content))

@@ -319,6 +319,8 @@ namespace Battleship
             RemoveInitProperty(grid.Model.ConstructionInitProperty);
 
             var dirtyPosSet = ConstructionBuilder.DestroyGrid(grid);
+            // Run stats are rebuilt again once the building is off the grid.
+            UpdateRunProperty();
             // 更新UI
             UpdateBattleshipGrids(dirtyPosSet,
                 refreshBattleshipGrid => { refreshBattleshipGrid.RefreshConstruction(); });

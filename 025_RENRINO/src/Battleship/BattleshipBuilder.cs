@@ -417,15 +417,15 @@ namespace Battleship
                 {
                     return;
                 }
-                // A destroyed ground grid is left as peripheral with count 1 rather than checking
-                // its real ground neighbours.
-                grid.Model.TerrainType = EnumBattleshipGridTerrainType.ePeripheral;
+                // A destroyed ground grid stays peripheral while it has ground neighbours, counted.
+                var count = Battleship.GetCloseMapGridsBy4Direction(grid.Pos).Count(mGroundGridSet.Contains);
+                grid.Model.TerrainType = count > 0 ? EnumBattleshipGridTerrainType.ePeripheral : EnumBattleshipGridTerrainType.eNone;
                 RefreshGridSet.Add(grid);
                 
                 mGroundGridSet.Remove(grid);
                 UpdateGroundMask(grid, false);
                 
-                mPeripheralGridDic.Add(grid, 1);
+                if (count > 0) mPeripheralGridDic.Add(grid, count);
                 UpdatePeripheralGridDic(grid, false);
             }
             

@@ -162,7 +162,7 @@ namespace Battleship
 
             Debug.Log($"拖动放置坐标:({mapGridPos.x}, {mapGridPos.y})");
 
-            if (canAdd)
+            if (canAdd && MVC.GetModel<M_Battleship>().FindBattleshipPart(buildId).FreeCount > 0)
             {
                 this.Battleship.AddBattleshipGrid(buildId, mapGridPos);
             }
