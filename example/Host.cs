@@ -63,10 +63,10 @@ public static class Host
         return null;
     }
 
-    public static bool Click(string name)
+    public static bool Click(string name, Vector2? at = null)
     {
         var go = Find(name);
-        if (go != null) PointerDriver.Click(go);
+        if (go != null) PointerDriver.Click(go, at);
         return go != null;
     }
 
@@ -77,7 +77,7 @@ public static class Host
         return go != null;
     }
 
-    /// <summary>The active UI tree, one object a line, with the text each one shows.</summary>
+    /// <summary>The active UI tree, one object a line, with the text each one shows (and its colour when not white).</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -93,6 +93,7 @@ public static class Host
         var text = t.GetComponent<Text>();
         sb.Append(' ', depth * 2).Append(t.name);
         if (text != null && text.text != "") sb.Append(": ").Append(text.text);
+        if (text != null && ColorUtility.ToHtmlStringRGB(text.color) is var rgb && rgb != "FFFFFF") sb.Append(" #").Append(rgb);
         sb.AppendLine();
         foreach (var child in Children(t)) Print(child, depth + 1, sb);
     }

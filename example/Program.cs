@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Starts the game as the player would and turns typed lines into input:
-/// click NAME | drag NAME X1 Y1 X2 Y2 | wait SECONDS | show | quit. At the end of input the game quits.
+/// click NAME [X Y] | drag NAME X1 Y1 X2 Y2 | wait SECONDS | show | quit. At the end of input the game quits.
 /// </summary>
 public static class Program
 {
@@ -35,8 +35,8 @@ public static class Program
         if (cmd.Length == 0) return;
         switch (cmd[0])
         {
-            case "click" when cmd.Length == 2:
-                if (!Host.Click(cmd[1])) Console.WriteLine($"> no active object named {cmd[1]}");
+            case "click" when cmd.Length == 2 || cmd.Length == 4:
+                if (!Host.Click(cmd[1], cmd.Length == 4 ? new Vector2(F(2), F(3)) : null)) Console.WriteLine($"> no active object named {cmd[1]}");
                 break;
             case "drag" when cmd.Length == 6:
                 if (!Host.Drag(cmd[1], new Vector2(F(2), F(3)), new Vector2(F(4), F(5)))) Console.WriteLine($"> no active object named {cmd[1]}");
@@ -51,7 +51,7 @@ public static class Program
                 Application.Quit();
                 break;
             default:
-                Console.WriteLine("> commands: click NAME | drag NAME X1 Y1 X2 Y2 | wait SECONDS | show | quit");
+                Console.WriteLine("> commands: click NAME [X Y] | drag NAME X1 Y1 X2 Y2 | wait SECONDS | show | quit");
                 break;
         }
     }

@@ -44,11 +44,11 @@ namespace UnityEngine.EventSystems
     /// </summary>
     public static class PointerDriver
     {
-        /// <summary>PointerDown, PointerUp, PointerClick at the target's world position (x,y).</summary>
-        public static void Click(GameObject target)
+        /// <summary>PointerDown, PointerUp, PointerClick at `at`, else at the target's world position (x,y).</summary>
+        public static void Click(GameObject target, Vector2? at = null)
         {
             if (!Usable(target)) return;
-            var pos = (Vector2)target.transform.position;
+            var pos = at ?? (Vector2)target.transform.position;
             var data = NewData(target, pos);
             Input.SetMouse(true, pos);
             Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
