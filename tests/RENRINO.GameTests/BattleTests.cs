@@ -23,7 +23,14 @@ namespace RENRINO.Tests
         static PlayerBattleship Launch()
         {
             GameStart.Run();
+            if (Host.Click("ToBattle")) World.Until(() => Win("") != null, 2);
             Assert.True(World.Until(() => Win("") != null && Player != null, 30));
+            return Calm();
+        }
+
+        /// <summary>No enemies or small targets near, no bullets in flight, the player repaired.</summary>
+        internal static PlayerBattleship Calm()
+        {
             for (var i = 0; i < 9 && Ships.GetCloseEnemyBattleship() is { } enemy; i++) Destroy(enemy);
             Assert.Null(Ships.GetCloseEnemyBattleship());
             for (var i = 0; i < 99 && LittleThingsMgr.Instance.FindClosestReceiver(Player.WorldPosition) is { } small; i++) LittleThingsMgr.Instance.DestroyReceiver(small);

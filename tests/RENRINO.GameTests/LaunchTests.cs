@@ -19,13 +19,15 @@ namespace RENRINO.Tests
     /// </summary>
     internal static class GameStart
     {
-        public static string RealNameScreen, LastProgress;
+        public static string RealNameScreen, GameScreen, LastProgress;
         public static int RealNameChecks, ChecksAfterStart;
         public static bool AgeTipReachedSdk;
         static bool sStarted;
 
         public static void Run()
         {
+            // The loop's context first, so the game's async work isn't started under the runner's.
+            EngineLoop.Step();
             if (sStarted) return;
             sStarted = true;
             World.Init();
@@ -41,6 +43,8 @@ namespace RENRINO.Tests
             Host.Click("Start");
             World.Until(() => Host.Find("WinBattle_1") != null && Host.Find("WinLaunch_1") == null, 20);
             ChecksAfterStart = LGSDKCore.Calls.Count(c => c.StartsWith("CheckDeviceRealName"));
+            World.Until(() => Host.Show().Contains("GoldCount: 100000") && Host.Show().Contains("Gold2Count: 100000"), 3);
+            GameScreen = Host.Show();
         }
     }
 
@@ -53,11 +57,13 @@ namespace RENRINO.Tests
         {
             Assert.IsType<Procedure_Game>(FrameWork.ProcedureMgr.CurProcedureState());
             Assert.Equal("进入游戏   (100%)", GameStart.LastProgress);
-            var screen = Host.Show();
+            var screen = GameStart.GameScreen;
             Assert.Contains("WinTop_1", screen);
             Assert.Contains("WinBattle_1", screen);
             Assert.DoesNotContain("WinLaunch", screen);
-            Assert.True(World.Until(() => Host.Show().Contains("Hp: 1450") && Host.Show().Contains("GoldCount: 100000") && Host.Show().Contains("Gold2Count: 100000"), 3), Host.Show());
+            Assert.Contains("Hp: 1450", screen);
+            Assert.Contains("GoldCount: 100000", screen);
+            Assert.Contains("Gold2Count: 100000", screen);
         }
 
         [Fact]
