@@ -73,17 +73,20 @@ public static class Host
     public static bool Drag(string name, Vector2 from, Vector2 to)
     {
         var go = Find(name);
-        if (go != null) PointerDriver.Drag(go, from, to);
+        // A finger holds the drag for a second, about sixty frames.
+        if (go != null) PointerDriver.Drag(go, from, to, 60);
         return go != null;
     }
 
-    /// <summary>The active UI tree, one object a line, with the text each one shows (and its colour when not white) and each toggle's state.</summary>
+    /// <summary>The active UI tree, one object a line, with the text each one shows (and its colour when not white) and each toggle's state; then where the camera looks.</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
         sRoots.RemoveAll(root => root == null);
         foreach (var root in sRoots)
             if (root.GetComponent<Canvas>() != null) Print(root.transform, 0, sb);
+        // The screen's view of the scene follows the camera.
+        if (Find("Camera") is { } camera) sb.Append("Camera: ").AppendLine(camera.transform.position.ToString());
         return sb.ToString();
     }
 
