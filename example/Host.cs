@@ -85,8 +85,15 @@ public static class Host
         sRoots.RemoveAll(root => root == null);
         foreach (var root in sRoots)
             if (root.GetComponent<Canvas>() != null) Print(root.transform, 0, sb);
-        // The screen's view of the scene follows the camera.
+        // The screen's view of the scene follows the camera; the ships, bullets and effects in it.
         if (Find("Camera") is { } camera) sb.Append("Camera: ").AppendLine(camera.transform.position.ToString());
+        if (Find("GameContainer") is { } game)
+            foreach (var group in Children(game.transform))
+            {
+                var names = new List<string>();
+                foreach (var child in Children(group)) if (child.gameObject.activeSelf) names.Add(child.name);
+                if (group.gameObject.activeInHierarchy) sb.Append(group.name).Append(": ").AppendLine(string.Join(", ", names));
+            }
         return sb.ToString();
     }
 
