@@ -31,6 +31,8 @@ namespace RENRINO.Tests
         /// <summary>No enemies or small targets near, no bullets in flight, the player repaired.</summary>
         internal static PlayerBattleship Calm()
         {
+            // From here the tests drive the managers with a dt, as GameController's Update does.
+            GameController.Instance.enabled = false;
             for (var i = 0; i < 9 && Ships.GetCloseEnemyBattleship() is { } enemy; i++) Destroy(enemy);
             Assert.Null(Ships.GetCloseEnemyBattleship());
             for (var i = 0; i < 99 && LittleThingsMgr.Instance.FindClosestReceiver(Player.WorldPosition) is { } small; i++) LittleThingsMgr.Instance.DestroyReceiver(small);
@@ -50,6 +52,7 @@ namespace RENRINO.Tests
         static void Destroy(EnemyBattleship enemy)
         {
             foreach (var grid in enemy.ConstructionGridList.ToList()) enemy.Damage(1e6f, grid.GridId);
+            Ships.Update(0);
             Frames();
         }
 

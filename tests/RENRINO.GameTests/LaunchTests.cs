@@ -43,7 +43,7 @@ namespace RENRINO.Tests
             Host.Click("Start");
             World.Until(() => Host.Find("WinBattle_1") != null && Host.Find("WinLaunch_1") == null, 20);
             ChecksAfterStart = LGSDKCore.Calls.Count(c => c.StartsWith("CheckDeviceRealName"));
-            World.Until(() => Host.Show().Contains("GoldCount: 100000") && Host.Show().Contains("Gold2Count: 100000"), 3);
+            World.Until(() => Host.Show() is var screen && screen.Contains("Hp: 1450") && screen.Contains("GoldCount: 100000") && screen.Contains("Gold2Count: 100000"), 5);
             GameScreen = Host.Show();
         }
     }

@@ -18,13 +18,8 @@ namespace RENRINO.Tests
     {
         public class Purchase : IReporter.IData { public int item; public int count; }
 
-        /// <summary>The game's managers, and the SDK made from the configs as Procedure_SDK makes it.</summary>
-        private static void Start()
-        {
-            World.Init();
-            GameFrameWork.Launch();
-            GameFrameWork.SDKMgr.CreateSDK();
-        }
+        /// <summary>The game started as the player starts it: its managers, and the SDK Procedure_SDK made.</summary>
+        private static void Start() => GameStart.Run();
 
         [Fact]
         public void RewardOnlyAfterAVerifiedFinish()

@@ -23,9 +23,7 @@ namespace RENRINO.Tests
         [Fact]
         public void MusicToggleIsSavedAndAppliedAtNextStart()
         {
-            UITests.Launch();                            // the game's data as its launch procedures load it
-            Wait(GameFrameWork.ExcelTableMgr.Load());
-            Wait(Launch());
+            GameStart.Run();
             var toggle = OpenMusicToggle();
             bool mute = toggle.isOn;                     // "on" plays the music: a click mutes it
             PointerDriver.Click(toggle.gameObject);
