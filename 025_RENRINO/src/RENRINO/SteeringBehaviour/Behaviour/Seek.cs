@@ -14,13 +14,18 @@ namespace RENRINO.SteeringBehaviour.Behaviour
 
         public float MaxAcceleration { get; set; } = 100;
 
+        /// <summary>
+        /// Where to accelerate: from the character to the target.
+        /// </summary>
+        protected virtual Vector3 Direction => Target.Position - Character.Position;
+
         protected override void CalculateSteer(float dt, ref Steer steer)
         {
             if (Target == null)
             {
                 return;
             }
-            Vector3 direction = Target.Position - Character.Position;
+            Vector3 direction = Direction;
             // Sitting on the target gives no direction, so no push.
             if (direction.LengthSquared() > 0)
             {
