@@ -81,7 +81,7 @@ namespace Battleship
         public void UnloadView()
         {
             // 卸载资源
-            if (null != View.GameObject)
+            if (null != View?.GameObject)
             {
                 FrameWork.LoadMgr.UnloadGameObject(View.GameObject);
             }
