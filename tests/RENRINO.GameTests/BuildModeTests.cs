@@ -96,7 +96,9 @@ namespace RENRINO.Tests
             Assert.Empty(sTips);
 
             var wight = Host.Find("Wight").GetComponent<Text>();
-            int before = int.Parse(wight.text);
+            // Other tests change the ship outside the game's flow: its shown stats are refreshed first.
+            FrameWork.EventMgr.EmitInCurFrame(EnumGameEvent.eRefreshBattleshipProperty);
+            int before = (int)Model.PlayerBattleshipProperty.CurWight;
             DragPart(deck.Building.id, legal[0]);
             Assert.Equal(EnumBattleshipGridTerrainType.eGround, legal[0].Model.TerrainType);
             Assert.Equal(free - 1, deck.FreeCount);
