@@ -1,6 +1,11 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using UnityEngine;
+using Xunit.Sdk;
+
+[assembly: RENRINO.Tests.LoopContext]
 
 namespace RENRINO.Tests
 {
@@ -18,5 +23,23 @@ namespace RENRINO.Tests
         public static void Init() { }
 
         public static bool Until(Func<bool> done, float seconds = 10) => EngineLoop.RunUntil(done, seconds);
+    }
+
+    /// <summary>
+    /// Each test runs with the player loop's context, as the game's code does; the test runner gets
+    /// its own back afterwards, so none of its continuations wait on a loop that nobody steps.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class | AttributeTargets.Method)]
+    internal class LoopContextAttribute : BeforeAfterTestAttribute
+    {
+        [ThreadStatic] static SynchronizationContext sRunnerContext;
+
+        public override void Before(MethodInfo methodUnderTest)
+        {
+            sRunnerContext = SynchronizationContext.Current;
+            EngineLoop.Step();
+        }
+
+        public override void After(MethodInfo methodUnderTest) => SynchronizationContext.SetSynchronizationContext(sRunnerContext);
     }
 }
