@@ -61,7 +61,7 @@ namespace RENRINO.Unity.Project.Audio
             // through this method.
             bool bArriveAudioSourceLimit = 0 < this.AudioSourceLimitCount && this.SoundAgentList.Count == this.AudioSourceLimitCount;
             bool bCreateNewSoundAgent = !bFindSoudAgent || (!bFindSoudAgentNotStoping && !bArriveAudioSourceLimit);
-            bool bCovertPlaying = bFindSoudAgentNotStoping || this.IsCoverPlaying || bArriveAudioSourceLimit;
+            bool bCovertPlaying = bFindSoudAgentNotStoping || this.IsCoverPlaying;
 
             if (bCreateNewSoundAgent)
             {

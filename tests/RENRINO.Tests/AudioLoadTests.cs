@@ -62,6 +62,13 @@ namespace RENRINO.Tests
             audio.SetBackgroundIsMute(false);
             Assert.False(source.mute);
             Assert.True(audio.StopBackgroundMusic("UITest/Beep"));
+
+            var single = Object.Instantiate(Resources.Load<GameObject>("UITest/SingleSource"));   // one source, no cover
+            uint first = audio.Play("UITest/Beep", "Single", single);
+            uint second = audio.Play("UITest/Beep", "Single", single);
+            Assert.True(audio.Pause(first));             // the busy source is not taken over
+            Assert.False(audio.Pause(second));
+            Object.Destroy(single);
         }
     }
 }
