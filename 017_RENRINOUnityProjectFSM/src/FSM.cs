@@ -31,9 +31,9 @@ namespace RENRINO.Unity.Project.FSM {
         public override FSM.Data Data {
             get {
                 var fsm = FSM;
-                // Data is created lazily on the parent machine, so all nested machines share one
+                // Data is created lazily on the root machine, so all nested machines share one
                 // store.
-                return fsm.mData ??= new FSM.Data();
+                return fsm.IsRoot ? fsm.mData ??= new FSM.Data() : fsm.Data;
             }
         }
 

@@ -137,10 +137,15 @@ namespace RENRINO.Tests
             fsm.AddState("A").AddTransfer("B").AddCondition("go", v => v is true);
             fsm.AddState("B").AddTransfer("C").AddCondition(1f);
             fsm.AddState("C");
+            var middle = new FSM<object>("middle");
+            var inner = new FSM<object>("inner");
+            middle.AddState(inner);
+            fsm.AddState(middle);
             Assert.True(fsm.Start("A"));
             fsm.Update(0.1f);
             Assert.Equal("A", fsm.CurState.Name);
             fsm.Data.SetData("go", true);
+            Assert.Equal(true, inner.Data.GetData("go"));    // a machine two levels down shares the root's data
             fsm.Update(0.1f);
             fsm.Update(0.1f);
             Assert.Equal("B", fsm.CurState.Name);
