@@ -193,12 +193,12 @@ namespace RENRINO.Unity.Project.Http
                 foreach (var dataKV in dataDic)
                 {
                     // The first pair gets "?" and later ones "&", so the url passed in must not
-                    // already carry a query string. Keys and values are appended without URL
-                    // encoding, e.g. {a=1, b=x y} gives "url?a=1&b=x y".
+                    // already carry a query string. Keys and values are URL-encoded, e.g.
+                    // {a=1, b=x y} gives "url?a=1&b=x%20y".
                     stringBuilder.Append(index++ == 0 ? "?" : "&");
-                    stringBuilder.Append(dataKV.Key);
+                    stringBuilder.Append(Uri.EscapeDataString(dataKV.Key));
                     stringBuilder.Append("=");
-                    stringBuilder.Append(dataKV.Value);
+                    stringBuilder.Append(Uri.EscapeDataString(Convert.ToString(dataKV.Value)));
                 }
 
                 return stringBuilder.ToString();
@@ -286,9 +286,10 @@ namespace RENRINO.Unity.Project.Http
                 requestParam.ContentType = string.IsNullOrEmpty(requireParam.ContentType) ? 
                     Header.ContentType.CONTENT_TYPE_OF_APPLICATION_JSON : 
                     requireParam.ContentType;
-                // This reads the caller's ContentType, not the defaulted one above, so the JSON
-                // default never reaches the header collection.
+                // This reads the caller's ContentType, so the defaulted one above is added after
+                // it, unless a Content-Type header is already there.
                 requestParam.Headers = GenerateHeaderCollection(requireParam);
+                requestParam.Headers.TryAdd(Header.CONTENT_TYPE, requestParam.ContentType);
 
                 requestParam.Data = requireParam.Data;
                 requestParam.TimeOut = requireParam.TimeOut == 0 ? Define.DefaultTimeOut : requireParam.TimeOut;
@@ -318,7 +319,7 @@ namespace RENRINO.Unity.Project.Http
             protected virtual Dictionary<string, string> GenerateHeaderCollection(HttpRequestParam requireParam)
             {
                 // headers
-                Dictionary<string, string> headerDic = requireParam.Headers ?? new Dictionary<string, string>();
+                Dictionary<string, string> headerDic = new Dictionary<string, string>(requireParam.Headers ?? new Dictionary<string, string>());
                 List<string> duplicateGeneratedHeaderKey = new List<string>();
                 // ContentType
                 if (!string.IsNullOrEmpty(requireParam.ContentType))

@@ -60,7 +60,7 @@ namespace RENRINO.Tests
 
         private class Reply
         {
-            public string method, query, body, auth;
+            public string method, query, body, auth, type;
         }
 
         private class Query
@@ -243,7 +243,7 @@ namespace RENRINO.Tests
                     if (request.Url.AbsolutePath == "/silent") continue;
                     var body = new StreamReader(request.InputStream).ReadToEnd();
                     var reply = request.Url.AbsolutePath == "/bad" ? "not json" : JsonConvert.SerializeObject(new Reply
-                        { method = request.HttpMethod, query = request.Url.Query, body = body, auth = request.Headers["Authorization"] });
+                        { method = request.HttpMethod, query = request.Url.Query, body = body, auth = request.Headers["Authorization"], type = request.ContentType });
                     var bytes = Encoding.UTF8.GetBytes(reply);
                     ctx.Response.OutputStream.Write(bytes);
                     ctx.Response.Close();
@@ -269,10 +269,15 @@ namespace RENRINO.Tests
             var get = Settle(Http.Get<Reply>(url + "get", new Query()), 5).value;
             Assert.Equal("GET", get.method.ToUpperInvariant());
             Assert.Equal("?a=1&b=x", get.query);
-            var post = Settle(Http.Post<Reply>(url + "post", new Query(), new Http.HttpPostRequestParam { Token = "t" }), 5).value;
+            Assert.Equal("?b=x%20y%26z", Settle(Http.Get<Reply>(url + "get", new Dictionary<string, IConvertible> { { "b", "x y&z" } }), 5).value.query);
+            var headers = new Dictionary<string, string>();
+            var post = Settle(Http.Post<Reply>(url + "post", new Query(), new Http.HttpPostRequestParam { Token = "t", Headers = headers }), 5).value;
             Assert.Equal("POST", post.method.ToUpperInvariant());
             Assert.Equal("{\"a\":1,\"b\":\"x\"}", post.body);
             Assert.Equal("Bearer t", post.auth);
+            Assert.Equal("application/json", post.type);
+            post = Settle(Http.Post<Reply>(url + "post", new Query(), new Http.HttpPostRequestParam { Token = "u", Headers = headers }), 5).value;
+            Assert.Equal("Bearer u", post.auth);          // the same headers with a new token
         }
 
         [Fact]
