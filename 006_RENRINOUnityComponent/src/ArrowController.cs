@@ -85,10 +85,9 @@ namespace RENRINO.Unity.Component
             Vector2 originToTarget = (target - origin).normalized;
 
             Angle = Vector2.SignedAngle(arrowOriginVector, originToTarget);
-            // Cos comes from a dot product, which equals the cosine only when arrowOriginVector
-            // has unit length. Sin comes from the signed angle, so it carries the rotation
-            // direction.
-            Cos = Vector2.Dot(originToTarget, arrowOriginVector);
+            // Cos and Sin both come from the signed angle, so Sin carries the rotation direction
+            // and a zero direction gives angle 0 (cos 1, sin 0) rather than two zeros.
+            Cos = (float)Math.Cos(Angle * Mathf.Deg2Rad);
             Sin = (float)Math.Sin(Angle * Mathf.Deg2Rad);
         }
         #endregion

@@ -16,9 +16,9 @@ namespace RENRINO.Unity.Component
 
         private void Start()
         {
-            // The shorter side of the rect is used as the radius scale, read once in Start. Later
+            // Half the shorter side of the rect is used as the radius, read once in Start. Later
             // size changes are not picked up.
-            ContainerLength = Math.Min(RectTransform.rect.size.x, RectTransform.rect.size.y);
+            ContainerLength = Math.Min(RectTransform.rect.size.x, RectTransform.rect.size.y) / 2.0f;
         }
 
         protected override void UpdateArrowToward(float angle, float cos, float sin)

@@ -31,7 +31,7 @@ namespace RENRINO.Unity.Component
         #region - 私有属性(需要初始化) -
 
         private bool IsDraging { get; set; }
-        private Vector2 StartDragPosition { get; set; }
+        private Vector3 StartDragPosition { get; set; }
 
         /// <summary>
         /// 向生成节点挂载脚本，节点故意形成无效，仅为了获取点击位置
@@ -164,8 +164,8 @@ namespace RENRINO.Unity.Component
             {
                 return;
             }
-            var touchPoint = (Vector2)GetTouchPosition(eventData);
-            var deltaPosition = touchPoint - StartDragPosition;
+            var touchPoint = GetTouchPosition(eventData);
+            var deltaPosition = (Vector2)(touchPoint - StartDragPosition);
             var distance = deltaPosition.magnitude;
             // A zero distance yields a zero direction, which avoids dividing by zero.
             var direction = distance > 0 ? deltaPosition / distance : Vector2.zero;
@@ -175,7 +175,7 @@ namespace RENRINO.Unity.Component
 
             var powerDir = powerPercent * direction;
 
-            point.transform.position = StartDragPosition + MoveRadius * powerDir;
+            point.transform.position = StartDragPosition + (Vector3)(MoveRadius * powerDir);
 
             OnDragEvent?.Invoke(direction, powerDir);
         }

@@ -197,12 +197,15 @@ namespace RENRINO.Tests
         {
             var go = new GameObject("Rocker");
             go.AddComponent<RectTransform>().sizeDelta = new Vector2(400, 400);
+            go.transform.position = new Vector3(0, 0, 50);   // a canvas plane away from depth zero
             var rocker = go.AddComponent<RENRINO.Unity.Component.Rocker>();
             Vector2 dir = default, power = default;
-            rocker.OnDragEvent += (d, p) => { dir = d; power = p; };
+            float knobZ = 0;
+            rocker.OnDragEvent += (d, p) => { dir = d; power = p; knobZ = go.transform.Find("[point]").position.z; };
             PointerDriver.Drag(go, new Vector2(10, 10), new Vector2(10, 60));
             Assert.Equal(new Vector2(0, 1), dir);
             Assert.Equal(0.5f, power.y, 3);
+            Assert.Equal(50f, knobZ);
         }
 
         [Fact]
@@ -220,7 +223,7 @@ namespace RENRINO.Tests
             ctl.UpdateTargetPos(new Vector2(0, 5));
             EngineLoop.Step(); EngineLoop.Step();
             Assert.Equal(90f, arrow.transform.rotation.eulerAngles.z, 2);
-            Assert.Equal(100f, arrow.transform.localPosition.y, 2);
+            Assert.Equal(50f, arrow.transform.localPosition.y, 2);   // on the edge of the 100 wide control
             Assert.Equal(0f, arrow.transform.localPosition.x, 2);
         }
 
