@@ -199,6 +199,9 @@ namespace RENRINO.Unity.Component
             // subtracts 500 from offsetMax.y.
             RectTransform.offsetMin += new Vector2(anchor.x - targetAnchor.x, anchor.y - targetAnchor.y) * ParentRectTransform.rect.size;
             RectTransform.offsetMax += new Vector2(anchor.z - targetAnchor.z, anchor.w - targetAnchor.w) * ParentRectTransform.rect.size;
+            // The captured offsets follow the anchors, so re-adapting keeps the rect in place.
+            mOriginOffsetMin += new Vector2(anchor.x - targetAnchor.x, anchor.y - targetAnchor.y) * ParentRectTransform.rect.size;
+            mOriginOffsetMax += new Vector2(anchor.z - targetAnchor.z, anchor.w - targetAnchor.w) * ParentRectTransform.rect.size;
         }
 
         #endregion

@@ -137,8 +137,8 @@ namespace RENRINO.Unity.Component
             }
 
             /// <summary>
-            /// The static constructor runs once on first access to SafeArea. SDK_INT above 28 means
-            /// Android 10 or later uses Screen.safeArea, and 28 or below uses vendor lookups. If
+            /// The static constructor runs once on first access to SafeArea. SDK_INT 28 or above means
+            /// Android P or later uses Screen.safeArea, and below 28 uses vendor lookups. If
             /// the query fails, the code falls back to Screen.safeArea.
             /// </summary>
             static Android()
@@ -148,7 +148,7 @@ namespace RENRINO.Unity.Component
                 {
                     AndroidJavaClass version = new AndroidJavaClass("android.os.Build$VERSION");
                     int sdkInt = version.GetStatic<int>("SDK_INT");
-                    if (sdkInt > 28)
+                    if (sdkInt >= 28)
                     {
                         mAndroidAdapter = new P();
                     }
@@ -229,12 +229,12 @@ namespace RENRINO.Unity.Component
                             mRect = new Rect(0, notchHeight, Screen.width, Screen.height - notchHeight);
                             break;
                         case ScreenOrientation.LandscapeLeft:
-                            // In landscape, the width comes from Screen.height minus the notch and
-                            // the height from Screen.width.
-                            mRect = new Rect(notchHeight, 0, Screen.height - notchHeight, Screen.width);
+                            // In landscape, Screen.width and Screen.height already follow the
+                            // orientation, so the notch comes off the width.
+                            mRect = new Rect(notchHeight, 0, Screen.width - notchHeight, Screen.height);
                             break;
                         case ScreenOrientation.LandscapeRight:
-                            mRect = new Rect(0, 0, Screen.height - notchHeight, Screen.width);
+                            mRect = new Rect(0, 0, Screen.width - notchHeight, Screen.height);
                             break;
                     }
                     return new Rect(mRect);
