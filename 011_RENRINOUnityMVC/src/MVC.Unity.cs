@@ -77,17 +77,24 @@ namespace RENRINO.Unity.MVC
                     else
                     {
                         isInit = true;
-                        var classs = data.GetClassTypesFromCustomAttribute<RegisterAttribute>();
-                        Create(classs);
-                        await Init();
-                        isInit = false;
-                        // Only one queued batch is started here; that batch starts the next one
-                        // when it finishes, so batches run one at a time.
-                        if (sWaitingCreatAssembly.Count > 0)
+                        try
                         {
-                            // Not awaited, so the returned promise completes before queued batches
-                            // are done.
-                            CheckAssembly(sWaitingCreatAssembly.Dequeue());
+                            var classs = data.GetClassTypesFromCustomAttribute<RegisterAttribute>();
+                            Create(classs);
+                            await Init();
+                        }
+                        finally
+                        {
+                            // Also when the batch fails, so later batches are not queued forever.
+                            isInit = false;
+                            // Only one queued batch is started here; that batch starts the next one
+                            // when it finishes, so batches run one at a time.
+                            if (sWaitingCreatAssembly.Count > 0)
+                            {
+                                // Not awaited, so the returned promise completes before queued batches
+                                // are done.
+                                CheckAssembly(sWaitingCreatAssembly.Dequeue());
+                            }
                         }
                     }
                 }

@@ -83,6 +83,19 @@ namespace RENRINO.Tests
         protected override void OnInitFinish() => Seen = RENRINO.Unity.MVC.MVC.GetModel<TestModel>().Value;
         protected override void OnUpdate(float dt) => Updates++;
     }
+    public class LateControl : RENRINO.Unity.MVC.MVC.Control { }
+    /// <summary>The registered classes of an assembly loaded after launch.</summary>
+    public class TestBatch : RENRINO.Core.Assembly.IAssemblyData
+    {
+        readonly Type[] mTypes;
+        public TestBatch(params Type[] types) => mTypes = types;
+        public Attribute[] GetCustomAttributesFromClassType(Type classType) => new Attribute[0];
+        public Attribute[] GetCustomAttributesFromClassType<TClass>() => new Attribute[0];
+        public TAttribute GetCustomAttributeFromClassType<TAttribute>(Type classType) where TAttribute : Attribute => null;
+        public TAttribute GetCustomAttributeFromClassType<TClass, TAttribute>() where TAttribute : Attribute => null;
+        public Type[] GetClassTypesFromCustomAttribute<TAttribute>() where TAttribute : Attribute =>
+            typeof(TAttribute) == typeof(RENRINO.Unity.MVC.MVC.RegisterAttribute) ? mTypes : new Type[0];
+    }
 
     public class UITests
     {
@@ -256,6 +269,13 @@ namespace RENRINO.Tests
             Assert.Equal(7, control.Seen);
             EngineLoop.Step();
             Assert.True(control.Updates > 0);
+
+            // A later batch that fails (a class that is neither Model nor Control) leaves the next one free to start.
+            var loaded = (Action<RENRINO.Core.Assembly.IAssemblyData>)typeof(RENRINO.Core.Assembly.Assembly)
+                .GetField("OnAssemblyLoadEvent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            Assert.ThrowsAny<Exception>(() => loaded(new TestBatch(typeof(string))));
+            loaded(new TestBatch(typeof(LateControl)));
+            Assert.True(World.Until(() => { try { return RENRINO.Unity.MVC.MVC.GetControl<LateControl>() != null; } catch { return false; } }, 5));
         }
 
         [Fact]
