@@ -32,7 +32,7 @@ namespace RENRINO.Unity.Core.Debug
             ColorUtility.TryParseHtmlString("#AB5C5C", out this.mRed2);
 
             // Subscribes on the main-thread log event, so messages from other threads are not
-            // collected here. The handler is never removed.
+            // collected here. The handler is removed when the overlay is closed.
             Application.logMessageReceived += this.OnLogMessageReceived;
         }
 
@@ -99,6 +99,7 @@ namespace RENRINO.Unity.Core.Debug
                 if (GUILayout.Button("Close", GUILayout.Width(200), GUILayout.Height(60)))
                 {
                     mIsCloseDebug = true;
+                    Application.logMessageReceived -= this.OnLogMessageReceived;
                 }
 
                 if (GUILayout.Button("Clear", GUILayout.Width(200), GUILayout.Height(60)))

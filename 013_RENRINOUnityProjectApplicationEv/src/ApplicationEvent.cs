@@ -36,10 +36,13 @@ namespace RENRINO.Unity.Project.ApplicationEvent
                 {
                     // Show waits until the preparation promise completes; because the method is
                     // async void, an exception from it is not returned to the caller and
-                    // OnShowEvent is then skipped.
+                    // OnShowEvent is then skipped, as it is when the app paused or quit meanwhile.
                     await BeforeShowEventHandler.HandlerBeforeShow();
                 }
-                OnShowEvent?.Invoke();
+                if (!mIsPause)
+                {
+                    OnShowEvent?.Invoke();
+                }
             }
         }
 
