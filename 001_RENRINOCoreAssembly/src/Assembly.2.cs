@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 
 namespace RENRINO.Core.Assembly
@@ -98,10 +99,10 @@ namespace RENRINO.Core.Assembly
 
         public static object CreateInstance(AssemblyClassLoadData data) 
         {
-            // GetCallingAssembly here names the assembly that called this method, which is this
-            // helper's own assembly when reached through the overloads above.
+            // With no assembly named, the calling assembly is the one of the first frame outside
+            // this class, so the overloads above do not stand in for the caller.
             var assembly = string.IsNullOrEmpty(data.assemblyFullName) ? 
-                System.Reflection.Assembly.GetCallingAssembly() : 
+                new System.Diagnostics.StackTrace().GetFrames().Select(frame => frame.GetMethod()?.DeclaringType).First(type => type != null && type != typeof(Assembly)).Assembly : 
                 System.Reflection.Assembly.Load(data.assemblyFullName);
             if (assembly == null)
             {

@@ -118,9 +118,17 @@ namespace RENRINO.Core.Assembly
     {
         public SingleAssemblyData(System.Reflection.Assembly assembly)
         {
-            // GetTypes throws ReflectionTypeLoadException if any type cannot be loaded, aborting
-            // the scan of this assembly.
-            var types = assembly.GetTypes();
+            // GetTypes throws ReflectionTypeLoadException if any type cannot be loaded; the types
+            // that did load are still scanned.
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(type => type != null).ToArray();
+            }
             foreach (var type in types)
             {
                 // Only classes carrying at least one marker get an entry; unmarked types are never

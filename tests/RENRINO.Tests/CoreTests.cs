@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Threading;
 using RENRINO.Core.Print;
 using RENRINO.Core.Promise;
@@ -48,6 +50,23 @@ namespace RENRINO.Tests
             Assert.IsType<MarkAttribute>(data.GetCustomAttributeFromClassType<Marked, MarkAttribute>());
             Assert.IsType<Marked>(RENRINO.Core.Assembly.Assembly.CreateInstance<Marked>(typeof(Marked).Assembly.FullName, "RENRINO.Tests.Marked"));
             Assert.Throws<RENRINO.Core.Assembly.AssemblyLoadClassException>(() => RENRINO.Core.Assembly.Assembly.CreateInstance(typeof(Marked).Assembly.FullName, "RENRINO.Tests.Nothing"));
+            Assert.IsType<Marked>(RENRINO.Core.Assembly.Assembly.CreateInstance<Marked>("RENRINO.Tests.Marked"));
+
+            // An assembly loaded later with a type whose base assembly is missing still has its other types indexed.
+            var core = typeof(object).Assembly;
+            var missing = new PersistedAssemblyBuilder(new AssemblyName("MissingBase"), core);
+            var baseType = missing.DefineDynamicModule("MissingBase").DefineType("MissingBase.Base", TypeAttributes.Public);
+            baseType.CreateType();
+            var broken = new PersistedAssemblyBuilder(new AssemblyName("BrokenDerived"), core);
+            var module = broken.DefineDynamicModule("BrokenDerived");
+            module.DefineType("BrokenDerived.Derived", TypeAttributes.Public, baseType).CreateType();
+            var marked = module.DefineType("BrokenDerived.Marked", TypeAttributes.Public);
+            marked.SetCustomAttribute(new CustomAttributeBuilder(typeof(MarkAttribute).GetConstructor(Type.EmptyTypes), Array.Empty<object>()));
+            marked.CreateType();
+            var path = Path.Combine(Path.GetTempPath(), "BrokenDerived-" + Guid.NewGuid().ToString("N") + ".dll");
+            broken.Save(path);
+            var loaded = System.Reflection.Assembly.LoadFile(path);
+            Assert.Contains(loaded.GetType("BrokenDerived.Marked"), data.GetClassTypesFromCustomAttribute<MarkAttribute>());
         }
 
         [Fact]
