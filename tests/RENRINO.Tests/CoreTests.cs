@@ -77,6 +77,9 @@ namespace RENRINO.Tests
             pool.Push(first);
             Assert.Same(first, pool.Pop<Marked>());
             Assert.NotSame(first, pool.Pop<Marked>());
+            var batch = pool.Pop<Marked>(2);
+            pool.Push(batch);
+            Assert.Same(batch[0], pool.Pop<Marked>());
         }
 
         [Fact]

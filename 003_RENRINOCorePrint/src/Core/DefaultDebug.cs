@@ -34,7 +34,7 @@ namespace RENRINO.Core.Print.Core
         {
             Console.ForegroundColor = ConsoleColor.DarkYellow;
 
-            Console.WriteLine("[" + Date + "][Info]:" + message);
+            Console.WriteLine("[" + Date + "][Log]:" + message);
             Console.ResetColor();
         }
 

@@ -66,8 +66,13 @@ namespace RENRINO.Core.ObjectPool
 
             var type = value.GetType();
             // Queues are keyed by the runtime type, so an instance whose type was never requested
-            // through Pop is rejected and logged instead of pooled.
-            if (!mObjectQueueDic.TryGetValue(type, out var objectQueue))
+            // through Pop is rejected and logged instead of pooled; a list or array of popped
+            // instances, which overload resolution brings here, hands back its elements.
+            if (!mObjectQueueDic.TryGetValue(type, out var objectQueue) && value is IEnumerable<object> values)
+            {
+                Push(values);
+            }
+            else if (objectQueue == null)
             {
                 RENRINO.Core.Print.Print.Error("不能放入非Pop方法产生的实例");
             }
