@@ -135,6 +135,19 @@ namespace RENRINO.Tests
             Assert.True(WaitFor(() => reject != null));
             reject("fail");
             Assert.Equal("resumed", resumed);
+
+            // A handler that throws with nothing chained after it does not throw again out of the
+            // settled promise's executor (an error on the loop, or a crash off it).
+            var errors = new List<string>();
+            UnityEngine.Application.LogCallback onLog = (text, _, _) => errors.Add(text);
+            UnityEngine.Application.logMessageReceived += onLog;
+            UnityEngine.EngineLoop.Step();
+            bool handled = false;
+            new Promise<int>(r => r(1)).Then(r => { handled = true; throw new InvalidOperationException("handler"); });
+            Assert.True(World.Until(() => handled, 3));
+            UnityEngine.EngineLoop.Step();
+            UnityEngine.Application.logMessageReceived -= onLog;
+            Assert.DoesNotContain(errors, e => e.Contains("handler"));
         }
 
         [Fact]

@@ -77,9 +77,10 @@ namespace RENRINO.Core.Promise.Core
             }
             catch (Exception e)
             {
-                // An exception thrown by the executor rejects this promise; if the promise is
-                // already settled, DoReject throws again inside this async void.
-                DoReject(e);
+                // An exception thrown by the executor rejects this promise while it is pending; one
+                // that comes back out of its settling (a handler's or a reject's with nothing
+                // attached) stays with the promise it rejected and is not thrown again here.
+                if (!IsCompleted) DoReject(e);
             }
         }
 
