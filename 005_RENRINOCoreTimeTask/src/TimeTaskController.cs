@@ -4,7 +4,7 @@ namespace RENRINO.Core.TimeTask
 {
     internal partial class TimeTaskController
     {
-        private static long sCurTick => System.DateTimeOffset.Now.Ticks;
+        private static long sCurTick => System.Diagnostics.Stopwatch.GetElapsedTime(0).Ticks;
         private static long sMinTriggerTick => sTimeActionLink.First != null ? sTimeActionLink.First.Value.TriggerTick : long.MaxValue;
         private static long sMaxTriggerTick => sTimeActionLink.Last != null ? sTimeActionLink.Last.Value.TriggerTick : 0;
 
@@ -125,8 +125,8 @@ namespace RENRINO.Core.TimeTask
                 System.Collections.Generic.LinkedListNode<TimeAction> nextTimeActionNode = curTimeActionNode?.Next;
 
                 // The pass stops at the first task not yet due, which relies on the list being
-                // sorted by TriggerTick.
-                while (TriggerAction(curTimeActionNode?.Value, curTick))
+                // sorted by TriggerTick, or at a task that a callback cancelled during the pass.
+                while (curTimeActionNode?.List != null && TriggerAction(curTimeActionNode.Value, curTick))
                 {
                     curTimeActionNode = nextTimeActionNode;
                     nextTimeActionNode = curTimeActionNode?.Next;
@@ -148,10 +148,17 @@ namespace RENRINO.Core.TimeTask
             }
             else
             {
-                // The callback runs before the task is removed, so an exception here leaves the
-                // task at the head and it is retried on the next pass.
+                // The callback runs before the task is removed; an exception here is logged and the
+                // run counts, so the polling loop goes on.
                 long timeActionId = timeAction.Id;
-                timeAction.TriggerAction();
+                try
+                {
+                    timeAction.TriggerAction();
+                }
+                catch (System.Exception e)
+                {
+                    Print.Print.Error(e.ToString());
+                }
 
                 // Cancelled from inside its own callback: already removed and recycled.
                 if (RemoveAction(timeActionId) == null)

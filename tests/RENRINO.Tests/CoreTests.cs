@@ -155,6 +155,7 @@ namespace RENRINO.Tests
         {
             WaitFor(() => true);
             int delayed = 0, looped = 0, repeated = 0;
+            TimeTask.DelayInvoke(() => throw new InvalidOperationException("callback"));
             TimeTask.DelayInvoke(10, () => Interlocked.Increment(ref delayed));
             long loopId = TimeTask.LoopInvoke(5, () => Interlocked.Increment(ref looped));
             TimeTask.MoreInvoke(5, 3, () => Interlocked.Increment(ref repeated));
@@ -184,10 +185,15 @@ namespace RENRINO.Tests
             int second = 0, third = 0;
             long secondId = TimeTask.DelayInvoke(20, () => Interlocked.Increment(ref second));
             long thirdId = TimeTask.DelayInvoke(20, () => Interlocked.Increment(ref third));
+            int cancelledRan = 0; long cancelledId = 0;
+            TimeTask.DelayInvoke(20, () => TimeTask.CancelDelayInvoke(cancelledId));
+            cancelledId = TimeTask.DelayInvoke(20, () => Interlocked.Increment(ref cancelledRan));
             Assert.NotEqual(first, secondId);
             Assert.NotEqual(secondId, thirdId);
             TimeTask.CancelDelayInvoke(first);
             Assert.True(WaitFor(() => second == 1 && third == 1));
+            Thread.Sleep(10);
+            Assert.Equal(0, cancelledRan);
         }
     }
 }
