@@ -206,6 +206,32 @@ namespace RENRINO.Tests
         }
 
         [Fact]
+        public void GridViewRefreshedWhileItsPrefabsLoadKeepsOneViewEach()
+        {
+            Launch();
+            Wait(GameFrameWork.ExcelTableMgr.Load());
+            var grid = new Battleship.BattleshipGrid { Model = new Battleship.BattleshipGridModel(0) };
+            grid.Model.OnSet();
+            grid.Model.TerrainType = Battleship.EnumBattleshipGridTerrainType.eGround;
+            grid.Model.ConstructionID = 8001;
+            var view = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Grid")).GetComponent<Battleship.BattleshipGridView>();
+            GameObject terrain = new GameObject("Terrain"), construction = new GameObject("Construction");
+            view.SetContainer(terrain, construction);
+            view.MapGrid = grid;
+            // A prefab's first load takes a frame: the ground cell is refreshed twice meanwhile.
+            view.RefreshTerrain();
+            view.RefreshTerrain();
+            view.RefreshConstruction();
+            EngineLoop.Step(); EngineLoop.Step();
+            // Another building: refreshed twice while its prefab loads.
+            grid.Model.ConstructionID = 8002;
+            view.RefreshConstruction();
+            view.RefreshConstruction();
+            EngineLoop.Step(); EngineLoop.Step();
+            Assert.Equal((1, 1), (terrain.transform.childCount, construction.transform.childCount));
+        }
+
+        [Fact]
         public void RockerDragGivesDirection()
         {
             var go = new GameObject("Rocker");

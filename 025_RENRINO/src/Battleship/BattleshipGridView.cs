@@ -116,8 +116,14 @@ namespace Battleship
                 if (null == mTerrainView)
                 {
                     // Async void: a second call made during this await also sees a null view and
-                    // can load a second copy.
+                    // loads a second copy; the copy that lands second, after OnCancelSet or on a
+                    // cell that is no longer ground goes back.
                     var go = await FrameWork.LoadMgr.LoadGameObject(BattleshipGrid.Model.TerrainPrefabUrl);
+                    if (null == MapGrid || null != mTerrainView || BattleshipGrid.Model.TerrainType != EnumBattleshipGridTerrainType.eGround)
+                    {
+                        FrameWork.LoadMgr.UnloadGameObject(true, go);
+                        return;
+                    }
                     go.transform.SetParent(Node_Terrain.transform, false);
                     go.transform.localScale = Vector3.one;
                     go.transform.localPosition = MapGrid.LocalPosition;
@@ -150,9 +156,8 @@ namespace Battleship
             {
                 if (mConstructionView.BuildingId != BattleshipGrid.Model.ConstructionID)
                 {
-                    // The field still points at the unloaded object until it is reassigned below
-                    // or cleared in the no-building branch.
                     FrameWork.LoadMgr.UnloadGameObject(true, mConstructionView.gameObject);
+                    mConstructionView = null;
                 }
                 else
                 {
@@ -172,7 +177,15 @@ namespace Battleship
                 return;
             }
 
+            var buildingId = BattleshipGrid.Model.ConstructionID;
             var go = await FrameWork.LoadMgr.LoadGameObject(BattleshipGrid.Model.ConstructionPrefabUrl);
+            // A refresh or OnCancelSet made during this await has changed or already loaded the
+            // building: this copy goes back.
+            if (null == MapGrid || null != mConstructionView || buildingId != BattleshipGrid.Model.ConstructionID)
+            {
+                FrameWork.LoadMgr.UnloadGameObject(true, go);
+                return;
+            }
             go.transform.SetParent(Node_Construction.transform, false);
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = MapGrid.LocalPosition;
