@@ -70,7 +70,7 @@ namespace Battleship
         public IBattleshipProperty ConstructionInitProperty => ConstructionModel.InitProperty;
         public IBattleshipProperty ConstructionRunProperty => ConstructionModel.RunProperty;
         public IBattleshipProperty TerrainInitProperty => TerrainModel.InitProperty;
-        public IBattleshipProperty TerrainRunProperty => TerrainModel.InitProperty;
+        public IBattleshipProperty TerrainRunProperty => TerrainModel.RunProperty;
         public string ConstructionPrefabUrl => ConstructionModel.PrefabUrl;
         public string TerrainPrefabUrl => TerrainModel.PrefabUrl;
 
