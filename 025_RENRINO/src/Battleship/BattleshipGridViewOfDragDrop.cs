@@ -114,6 +114,7 @@ namespace Battleship
             if (null != mConstructionView)
             {
                 FrameWork.LoadMgr.UnloadGameObject(true, mConstructionView.gameObject);
+                mConstructionView = null;
             }
             // Set before the await so a newer call changes it and marks this load as stale.
             LastShowBuildId = buildingId;
@@ -139,6 +140,8 @@ namespace Battleship
         {
             if (null == mConstructionView)
             {
+                // A load still pending is dropped when it lands.
+                LastShowBuildId = 0;
                 return;
             }
 

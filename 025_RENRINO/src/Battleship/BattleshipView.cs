@@ -40,6 +40,10 @@ namespace Battleship
                 }
                 else
                 {
+                    if (mBattleship != null)
+                    {
+                        DestroyBattleshipGridView(mBattleship.MapGridList);
+                    }
                     mBattleship = value;
                     CreateBattleshipGridView(mBattleship.MapGridList);
                 }
@@ -58,7 +62,15 @@ namespace Battleship
         /// </summary>
         protected async void CreateBattleshipGridView(List<BattleshipGrid> mapGridList)
         {
-            gridGoArray = await FrameWork.LoadMgr.LoadGameObject(BATTLESHIP_GRID_PREFAB_URL, mapGridList.Count);
+            var battleship = mBattleship;
+            var goArray = await FrameWork.LoadMgr.LoadGameObject(BATTLESHIP_GRID_PREFAB_URL, mapGridList.Count);
+            // Detached or given another ship while loading: these objects go back unused.
+            if (mBattleship != battleship)
+            {
+                FrameWork.LoadMgr.UnloadGameObject(true, goArray);
+                return;
+            }
+            gridGoArray = goArray;
             for (var i = 0; i < gridGoArray.Length; i++)
             {
                 var go = gridGoArray[i];

@@ -267,6 +267,7 @@ namespace Battleship
             }
 
             this.Battleship.RemoveBattleShopGrid(this.HandlerToolGridPos);
+            this.HandlerToolGridPos = MapGridPos.Infinite;
         }
         #endregion
     }
