@@ -67,8 +67,8 @@ public class Arrow : MonoBehaviour
     }
     private void CalculateTrigonometric()
     {
-        // If Origin and Target share a position, normalized gives zero, and the angle and cosine
-        // become zero as well.
+        // If Origin and Target share a position, normalized gives zero, and the angle, cosine and
+        // sine become zero as well.
         Vector2 v = (Target.Position - Origin.Position).normalized;
         Angle = Vector2.SignedAngle(arrowOriginVector, v);
         // Cos is only the true cosine when arrowOriginVector has unit length.
@@ -89,7 +89,8 @@ public class Arrow : MonoBehaviour
         // the top or bottom edge is hit, with x = -(Sin/Cos)*y.
         if (Cos < ContainerMaxCos && Cos > ContainerMinCos)
         {
-            float k = Cos / Sin;
+            // Sin is zero here only for a zero direction; k is then zero, not NaN.
+            float k = Sin != 0 ? Cos / Sin : 0;
             x = ((Sin) >= 0 ? -1 : 1) * ContainerHalfWidth;
             y = -(k) * x;
         }

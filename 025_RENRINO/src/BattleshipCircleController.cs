@@ -54,10 +54,8 @@ public class BattleshipCircleController : MonoBehaviour
     void UpdatePosition()
     {
         var playerBattleship = BattleshipMgr.Instance.GetPlayerBattleship();
-        // The player position is divided by the absolute camera Z, so it follows the zoom, while
-        // the enemy circle uses the raw world position. GameController.Instance must already
-        // exist.
-        playerBattleshipCircle.transform.position = playerBattleship.WorldPosition / Mathf.Abs(GameController.Instance.BattleCameraPositionZ);
+        // Both circles sit at their ship's world position.
+        playerBattleshipCircle.transform.position = playerBattleship.WorldPosition;
         var enemyBattleship = BattleshipMgr.Instance.GetCloseEnemyBattleship();
         // With no enemy present, the enemy circle stays where it last was.
         if (enemyBattleship != null)

@@ -32,8 +32,10 @@ public class ParticleHelper : MonoBehaviour
 
     private void Update()
     {
+        // Play is called once, on the frame the delay runs out; the timer stops after it.
+        if (timer > delayPlayTime)
+            return;
         timer += Time.deltaTime;
-        // Once the delay has passed, Play is called every frame and the timer keeps growing.
         if (timer >= delayPlayTime)
         {
             ParticleSystem.Play();

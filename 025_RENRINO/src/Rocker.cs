@@ -55,9 +55,9 @@ public class Rocker : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, IDr
         var touchPosition = GetTouchPosition(eventData);
         if (!IsFullScreenValid)
         {
-            // Converts the touch into this transform's local space. With full-screen off, only
+            // Converts the touch into Background's local space. With full-screen off, only
             // touches inside Background's rect start a drag.
-            var positionInBackground = (Vector3)(transform.worldToLocalMatrix * new Vector4(touchPosition.x, touchPosition.y, touchPosition.z, 1));
+            var positionInBackground = (Vector3)(Background.transform.worldToLocalMatrix * new Vector4(touchPosition.x, touchPosition.y, touchPosition.z, 1));
             if (!Background.rectTransform.rect.Contains(positionInBackground))
                 return;
         }

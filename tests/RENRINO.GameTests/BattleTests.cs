@@ -93,6 +93,19 @@ namespace RENRINO.Tests
             for (var i = 0; i < 20; i++) player.Update(0.1f);
             Assert.Equal(0, player.Kinematic.Velocity.Length());
             rocker.OnPointerUp(data);
+            // With full screen off, a touch on the background away from the stick's origin starts a drag.
+            var direction = Vector2.zero;
+            rocker.OnDragEvent += (d, _) => direction = d;
+            rocker.isFullScreenValid = false;
+            rocker.Background.transform.localPosition = new Vector3(300, 0, 0);
+            data.position = rocker.Background.transform.position;
+            rocker.OnPointerDown(data);
+            data.position += new Vector2(0, 50);
+            rocker.OnDrag(data);
+            rocker.OnPointerUp(data);
+            rocker.Background.transform.localPosition = Vector3.zero;
+            rocker.isFullScreenValid = true;
+            Assert.Equal(Vector2.up, direction);
         }
 
         [Fact]
@@ -112,6 +125,12 @@ namespace RENRINO.Tests
             Assert.True(Win("Map/enemy1") != null && Win("Map/enemy2") != null);
             var km = Win("Arrow/Distance").GetComponent<UnityEngine.UI.Text>().text;
             Assert.InRange(int.Parse(km.Replace("km", "")), closest.Distance - 50, closest.Distance + 50);
+            // An enemy on the player's spot leaves the arrow on the edge, not at NaN.
+            var at = closest.Enemy.WorldPosition;
+            closest.Enemy.WorldPosition = player.WorldPosition;
+            Frames();
+            Assert.False(float.IsNaN(Win("Arrow/Icon").transform.localPosition.y));
+            closest.Enemy.WorldPosition = at;
 
             for (var i = 0; i < 300; i++) Ships.Update(0.1f);
             var enemy = Ships.GetCloseEnemyBattleship();
@@ -122,6 +141,27 @@ namespace RENRINO.Tests
             Assert.Equal(EnumBattleshipState.eAttack, player.BattleshipState);
             // Inside attack range the arrow to the closest enemy is hidden.
             Assert.True(World.Until(() => Win("Arrow") == null, 1));
+        }
+
+        [Fact]
+        public void BattleCirclesSitOnThePlayerAndTheClosestEnemy()
+        {
+            var player = Launch();
+            player.Kinematic.Position = new System.Numerics.Vector3(600, 0, 0);
+            player.Update(0);
+            var enemy = Enemy(3000);
+            var go = new GameObject("Circles");
+            go.SetActive(false);
+            var circles = go.AddComponent<BattleshipCircleController>();
+            circles.playerBattleshipCircle = new GameObject("PlayerCircle").AddComponent<BattleshipCircle>();
+            circles.enemyBattleshipCircle = new GameObject("EnemyCircle").AddComponent<BattleshipCircle>();
+            go.SetActive(true);
+            Frames();
+            Assert.Equal(player.WorldPosition, circles.playerBattleshipCircle.transform.position);
+            Assert.Equal(enemy.WorldPosition, circles.enemyBattleshipCircle.transform.position);
+            Object.Destroy(circles.playerBattleshipCircle.gameObject);
+            Object.Destroy(circles.enemyBattleshipCircle.gameObject);
+            Object.Destroy(go);
         }
 
         [Fact]
