@@ -25,9 +25,9 @@ public class WinTop_Tip : MonoBehaviour
 
     private void Awake()
     {
-        // The sequence is built once and replayed. It takes -Screen.width at Awake, so a later
-        // change in width is not reflected on exit.
-        Sequence = DOTween.Sequence();
+        // The sequence is built once, paused and kept after it completes, and each Show restarts
+        // it. It takes -Screen.width at Awake, so a later change in width is not reflected on exit.
+        Sequence = DOTween.Sequence().SetAutoKill(false).Pause();
         Sequence.Append(Behaviour.Transform_Layout.DOLocalMoveX(0, 0.5f));
         Sequence.AppendInterval(3f);
         Sequence.Append(Behaviour.Transform_Layout.DOLocalMoveX(-Screen.width, 0.5f));
@@ -57,7 +57,7 @@ public class WinTop_Tip : MonoBehaviour
             // A second Show before the first finishes replaces this callback, so only the latest
             // promise is resolved.
             ShowCallback = resolve;
-            Sequence.Play();
+            Sequence.Restart();
         });
     }
 }

@@ -96,6 +96,8 @@ namespace DG.Tweening
         /// <summary>Plays a paused tween; a completed (killed) one or one inside a Sequence is left alone.</summary>
         public static T Play<T>(this T t) where T : Tween { if (t != null) TweenRunner.Play(t); return t; }
         public static T Pause<T>(this T t) where T : Tween { if (t != null) t.mPlaying = false; return t; }
+        /// <summary>Rewinds and plays from the start; a killed tween is left alone.</summary>
+        public static void Restart(this Tween t) { if (t != null) TweenRunner.Restart(t); }
     }
 
     public static class TweenSettingsExtensions
@@ -106,5 +108,7 @@ namespace DG.Tweening
         public static Sequence AppendInterval(this Sequence s, float interval) { s.AddInterval(interval); return s; }
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s.AddCallback(callback); return s; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.mDelay = delay; return t; }
+        /// <summary>Off: a completed tween is kept (paused at its end) so that it can be restarted.</summary>
+        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.mAutoKill = autoKillOnCompletion; return t; }
     }
 }

@@ -16,7 +16,7 @@ namespace DG.Tweening
         public TweenCallback onComplete;
 
         internal float mDelay, mElapsed;
-        internal bool mPlaying, mKilled, mInSequence;
+        internal bool mPlaying, mKilled, mInSequence, mComplete, mAutoKill = true;
 
         internal abstract float Duration { get; }
         /// <summary>True when an object the tween animates has been destroyed.</summary>
@@ -70,6 +70,9 @@ namespace DG.Tweening
             mDuration = Math.Max(mDuration, at + t.mDelay + t.Duration);
         }
 
+        /// <summary>Back to the start, for a restart: every item runs again.</summary>
+        internal void Rewind() { foreach (var i in mItems) i.Done = false; }
+
         internal void AddInterval(float interval) { mLastAt = mDuration; mDuration += Math.Max(0, interval); }
         internal void AddCallback(TweenCallback cb) { mLastAt = mDuration; mItems.Add(new Item { At = mDuration, Callback = cb }); }
 
@@ -105,7 +108,7 @@ namespace DG.Tweening
 
         internal static void Play(Tween t)
         {
-            if (t.mKilled || t.mInSequence) return;
+            if (t.mKilled || t.mInSequence || t.mComplete) return;
             t.mPlaying = true;
             if (!sActive.Contains(t)) sActive.Add(t);
             Hook();
@@ -142,11 +145,20 @@ namespace DG.Tweening
             if (!t.mKilled && local >= t.Duration) Finish(t);
         }
 
-        /// <summary>Completes the tween (it is then killed, as by default) and runs its onComplete.</summary>
+        /// <summary>Restarts the tween from its start; a killed one is left alone.</summary>
+        internal static void Restart(Tween t)
+        {
+            if (t.mKilled || t.mInSequence) return;
+            t.mElapsed = 0; t.mComplete = false;
+            (t as Sequence)?.Rewind();
+            Play(t);
+        }
+
+        /// <summary>Completes the tween (it is then killed, unless autoKill was turned off) and runs its onComplete.</summary>
         internal static void Finish(Tween t)
         {
-            if (t.mKilled) return;
-            t.mKilled = true; t.mPlaying = false;
+            if (t.mKilled || t.mComplete) return;
+            t.mComplete = true; t.mKilled = t.mAutoKill; t.mPlaying = false;
             try { t.onComplete?.Invoke(); } catch (Exception e) { Debug.LogError(e); }
         }
     }

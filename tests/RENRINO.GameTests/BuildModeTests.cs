@@ -115,6 +115,21 @@ namespace RENRINO.Tests
         }
 
         [Fact]
+        public void ATipSlidesInAndResolvesEachTimeItIsShown()
+        {
+            StartGame();
+            var tip = Object.Instantiate(Resources.Load<GameObject>(GlobalConst.PREFAB_URL_WIN_TOP_TIP)).GetComponent<WinTop_Tip>();
+            var layout = tip.GetComponent<WinTop_TipBehaviour>().Transform_Layout;
+            var shown = 0;
+            tip.Show("a", 1).Then(() => shown++);
+            Assert.True(World.Until(() => shown == 1, 5));
+            tip.Show("b", 2).Then(() => shown++);
+            Assert.True(World.Until(() => layout.localPosition.x == 0, 1));
+            Assert.True(World.Until(() => shown == 2, 5));
+            Object.Destroy(tip.gameObject);
+        }
+
+        [Fact]
         public void DeleteToolRemovesPartAndReturnsItToStock()
         {
             BuildMode();
