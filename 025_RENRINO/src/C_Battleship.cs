@@ -284,8 +284,7 @@ public class C_Battleship : Control
             {
                 string tip = warning.content.Replace("{0}", build.name);
                 EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, tip, warning.type);
-                // The centred popup shows the raw text, without the name put in for "{0}".
-                FrameWork.UIMgr.ShowTipInCenter<Logic.Tips.NormalTips, string>(warning.content);
+                FrameWork.UIMgr.ShowTipInCenter<Logic.Tips.NormalTips, string>(tip);
             }
             return;
         }

@@ -67,8 +67,15 @@ public class MVC
         }
         isInit = true;
         CreateMVC(data.GetClassTypesFromCustomAttribute<RegisterAttribute>());
-        await Init();
-        isInit = false;
+        try
+        {
+            await Init();
+        }
+        finally
+        {
+            // A rejected OnInit still ends this batch, so later assemblies are not queued forever.
+            isInit = false;
+        }
         if (sWaitingCreatAssembly.Count > 0)
         {
             // Not awaited; the next queued assembly runs on its own, and the promise returned to

@@ -41,6 +41,11 @@ public class PlayerBattleshipViewOfMapLine : MonoBehaviour
         LineMaterial.DOFade(0, GameDefine.SwitchModelTime).Play();
     }
 
+    private void OnDestroy()
+    {
+        if (mMaterial != null) Destroy(mMaterial);
+    }
+
     public void ResetMapPos(Vector2 curPosition, Quaternion curRotation)
     {
         this.mCurPosition = curPosition;

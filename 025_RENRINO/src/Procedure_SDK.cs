@@ -25,6 +25,7 @@ public class Procedure_SDK : ProcedureState
         // Awaited first so no time sync or SDK start is attempted while offline; when offline the
         // game shows a notice and quits after three seconds.
         await CheckNet();
+        if (Application.internetReachability == NetworkReachability.NotReachable) return;
         await FrameWork.TimeStampMgr.SyncTimeStamp();
         await SDKMgr.CreateSDK();
         

@@ -40,10 +40,10 @@ public class StarrySky : MonoBehaviour
 
             // Each layer moves against the velocity, scaled by its own speed.
             starrySkyBg.bgContainer.transform.position -= (Vector3)deltaVelocity * starrySkyBg.speed;
-            
-            // This runs once per layer, so the offset moves by the layer count times 0.01 times
-            // the delta. For example, 3 layers give 0.03.
-            starrySkyLine.material.mainTextureOffset += deltaVelocity * 0.01f;
         }        
+
+        // The sky line's offset moves once per call, by 0.01 times the delta, whatever the layer
+        // count.
+        starrySkyLine.material.mainTextureOffset += deltaVelocity * 0.01f;
     }
 }

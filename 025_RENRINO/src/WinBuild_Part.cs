@@ -67,7 +67,7 @@ public class WinBuild_Part : MonoBehaviour
 
     /// <summary>
     /// Async void: the text updates at once, and the icon appears only after the sprite load
-    /// completes. A slower earlier load can land after a later one and show the wrong icon.
+    /// completes. A load that lands after the row moved on to another part is dropped.
     /// </summary>
     private async void UpdateBaseContainer(BattleshipPart part)
     {
@@ -79,7 +79,7 @@ public class WinBuild_Part : MonoBehaviour
         Behaviour.Text_EnergyCount.color = Behaviour.Image_EnergyIcon.color = part.Building.power >= 0 ? GlobalConst.ColorOfGreen : GlobalConst.ColorOfRed;
         var image = Behaviour.Image_Icon;
         var sprite = await FrameWork.LoadMgr.Load<Sprite>(part.Building.icon);
-        image.sprite = sprite;
+        if (BattleshipPartId == part.Building.id) image.sprite = sprite;
     }
 
     private void UpdateWaitAddContainer(BattleshipPart part)

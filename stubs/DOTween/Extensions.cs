@@ -96,6 +96,8 @@ namespace DG.Tweening
         /// <summary>Plays a paused tween; a completed (killed) one or one inside a Sequence is left alone.</summary>
         public static T Play<T>(this T t) where T : Tween { if (t != null) TweenRunner.Play(t); return t; }
         public static T Pause<T>(this T t) where T : Tween { if (t != null) t.mPlaying = false; return t; }
+        /// <summary>Kills the tween: it stops where it is and is dropped, without its onComplete.</summary>
+        public static void Kill(this Tween t) { if (t != null) { t.mKilled = true; t.mPlaying = false; } }
         /// <summary>Rewinds and plays from the start; a killed tween is left alone.</summary>
         public static void Restart(this Tween t) { if (t != null) TweenRunner.Restart(t); }
     }

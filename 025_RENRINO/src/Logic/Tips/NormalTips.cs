@@ -46,7 +46,7 @@ namespace Logic.Tips
 
             mSequence.Append(transform.DOMoveY(InitPosition.y + 300, 1));
             mSequence.Join(canvasGroup.DOFade(0, 1));
-            // Runs only after the move and fade finish; StopAction pauses the sequence, so a
+            // Runs only after the move and fade finish; StopAction kills the sequence, so a
             // stopped tip never calls back.
             mSequence.AppendCallback(() => { finishCb?.Invoke(); });
 
@@ -55,7 +55,7 @@ namespace Logic.Tips
 
         public void StopAction()
         {
-            mSequence?.Pause();
+            mSequence?.Kill();
         }
     }
 }
