@@ -37,6 +37,14 @@ public class WinTop_Tip : MonoBehaviour
         });
     }
 
+    /// <summary>
+    /// The kept sequence is not killed on completion, so it goes with the tip.
+    /// </summary>
+    private void OnDestroy()
+    {
+        Sequence?.Kill();
+    }
+
     public Promise Show(string msg, int type)
     {
         Sprite sprite = null;
