@@ -282,7 +282,7 @@ namespace RENRINO.Unity.Project.Load
         {
             var assetSolver = GetOrAddAssetSolver<GameObject>(prefabUrl);
             var assets = await assetSolver.AllotAsset(loadId, count);
-            foreach (var asset in assets) ObjToAssetSolverDic.TryAdd(asset, assetSolver);
+            if (null != assets) foreach (var asset in assets) ObjToAssetSolverDic.TryAdd(asset, assetSolver);
             return (GameObject[]) assets;
         }
 
@@ -311,9 +311,8 @@ namespace RENRINO.Unity.Project.Load
                 if (assetSolver == null)
                 {
                     DebugError($"gameObject:<{go}>不是从该Loader实例加载处理的方法不能进行卸载");
-                    // The first unknown object ends the scan, so later objects are skipped, but
-                    // groups already built are still recycled.
-                    break;
+                    // An unknown object is skipped; the objects after it are still recycled.
+                    continue;
                 }
 
                 if (!recycleDic.ContainsKey(assetSolver)) recycleDic.Add(assetSolver, new HashSet<GameObject>());

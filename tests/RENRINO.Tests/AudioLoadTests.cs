@@ -20,6 +20,9 @@ namespace RENRINO.Tests
             Assert.True(World.Until(() => a != null && b != null));
             Assert.Same(a, b);
             Assert.Equal(2, loader.ReferenceCount(url));
+            GameObject[] none = { };                     // no batch of a text asset: a logged failure, not a throw
+            loader.LoadGameObject(url, 2).Then(g => { none = g; });
+            Assert.True(World.Until(() => none == null));
             loader.Unload(a);
             Assert.Equal(1, loader.ReferenceCount(url));
             loader.Unload(url);

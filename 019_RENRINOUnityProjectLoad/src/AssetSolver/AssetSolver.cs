@@ -143,7 +143,7 @@ namespace RENRINO.Unity.Project.Load.AssetSolver
             {
                 await Load();
             }
-            // The base DoAllotAsset(count) returns null, so only solvers that override it support
+            // The base DoAllotAsset(count) gives null, so only solvers that override it support
             // batch allotment.
             UnityEngine.Object[] assets = await DoAllotAsset(count);
             if (null == assets) {
@@ -182,7 +182,7 @@ namespace RENRINO.Unity.Project.Load.AssetSolver
 
         protected virtual Promise<UnityEngine.Object[]> DoAllotAsset(int count)
         {
-            return null;
+            return Promise.Resolve<UnityEngine.Object[]>(null);
         }
 
         public void RecycleAsset(int loaderId, bool isCache, UnityEngine.Object asset)
@@ -329,8 +329,9 @@ namespace RENRINO.Unity.Project.Load.AssetSolver
 
             protected override UnityEngine.Object DoAllotAsset()
             {
-                // Every handout returns the same object and only raises the count.
-                mReferenceCount++;
+                // Every handout returns the same object and only raises the count; a failed load
+                // hands out nothing.
+                if (null != OriginAsset) mReferenceCount++;
 
                 return OriginAsset;
             }
@@ -394,7 +395,8 @@ namespace RENRINO.Unity.Project.Load.AssetSolver
 
             protected override async Promise<UnityEngine.Object[]> DoAllotAsset(int count)
             {
-                return await GameObjectPoolSolution?.Allow(count);
+                // Null before a successful load, which AllotAsset reports as an error.
+                return null == GameObjectPoolSolution ? null : await GameObjectPoolSolution.Allow(count);
             }
 
             protected override void DoRecycleAsset(bool isCache, UnityEngine.Object asset)
