@@ -142,15 +142,16 @@ namespace RENRINO.Unity.Project.UI
         /// </summary>
         public Promise OpenByQueue(int winKey, WindowParam.Open openParam)
         {
-            // The promise resolves only after this operation has run in turn, not when it is
-            // enqueued.
-            return new Promise((System.Action resolve) =>
+            // The promise resolves, or rejects, only after this operation has run in turn, not
+            // when it is enqueued.
+            return new Promise((System.Action resolve, System.Action<Exception> reject) =>
             {
                 Operation operation;
                 operation.isOpen = true;
                 operation.winKey = winKey;
                 operation.winParam = openParam;
                 operation.cb = resolve;
+                operation.errorCb = reject;
                 RunOperationQueue(operation);
             });
         }
@@ -188,13 +189,14 @@ namespace RENRINO.Unity.Project.UI
         /// </summary>
         public Promise CloseByQueue(int winKey, WindowParam.Close closeParam)
         {
-            return new Promise((System.Action resolve) =>
+            return new Promise((System.Action resolve, System.Action<Exception> reject) =>
             {
                 Operation operation;
                 operation.isOpen = false;
                 operation.winKey = winKey;
                 operation.winParam = closeParam;
                 operation.cb = resolve;
+                operation.errorCb = reject;
                 RunOperationQueue(operation);
             });
         }
@@ -214,20 +216,26 @@ namespace RENRINO.Unity.Project.UI
                     while (OperationQueue.Count > 0)
                     {
                         operation = OperationQueue.Dequeue();
-                        if (operation.isOpen)
+                        try
                         {
-                            // The as-cast matches isOpen: OpenByQueue stores an Open param with isOpen
-                            // true and CloseByQueue a Close param with false.
-                            await Open(operation.winKey, operation.winParam as WindowParam.Open);
+                            if (operation.isOpen)
+                            {
+                                // The as-cast matches isOpen: OpenByQueue stores an Open param with isOpen
+                                // true and CloseByQueue a Close param with false.
+                                await Open(operation.winKey, operation.winParam as WindowParam.Open);
+                            }
+                            else
+                            {
+                                await Close(operation.winKey, operation.winParam as WindowParam.Close);
+                            }
+                            operation.cb();
                         }
-                        else
+                        catch (Exception e)
                         {
-                            await Close(operation.winKey, operation.winParam as WindowParam.Close);
+                            // If Open throws (unknown key), the error goes to that operation's
+                            // caller and the queue goes on with the operations after it.
+                            operation.errorCb(e);
                         }
-                        // If Open throws (unknown key), cb is never called and the error goes on to
-                        // the caller; the queue is still freed below, so the next queued call runs
-                        // what is left.
-                        operation.cb();
                     }
                 }
                 finally
@@ -435,6 +443,7 @@ namespace RENRINO.Unity.Project.UI
             public int winKey;
             public WindowParam winParam;
             public System.Action cb;
+            public System.Action<Exception> errorCb;
         }
     }
 }

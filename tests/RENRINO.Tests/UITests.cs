@@ -26,6 +26,11 @@ namespace RENRINO.Tests
     [RegisterWindow(902, "UITest/Win", 1)] public class TestWinB : TestWin { }
     [RegisterWindow(903, "UITest/Win", 2, EnumWindowGroup.Fixed)] public class TestWinFixed : TestWin { }
     [RegisterWindow(904, "UITest/Win", 2, EnumWindowGroup.eLevel1)] public class TestWinPop : TestWin { }
+    [RegisterWindow(905, "UITest/Win", 1)] public class TestWinSlow : TestWin
+    {
+        public static System.Action Go;
+        protected override Promise OnPreShow(object data) => new Promise(resolve => Go = resolve);
+    }
 
     [TipUrl("UITest/Tip")]
     public class TestTip : MonoBehaviour, ITip
@@ -152,6 +157,9 @@ namespace RENRINO.Tests
         {
             var canvas = Launch();
             var ui = FrameWork.UIMgr;
+            UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(canvas));   // a second root is refused, and its end leaves the first
+            EngineLoop.Step();
+            Assert.NotNull(ui.Canvas);
             Wait(ui.Open(901, "a"));
             Assert.True(ui.IsActive(901));
             Assert.Same(ui.GetWindowLayerRectTransform(1), View(901).Transform.parent);
@@ -168,6 +176,7 @@ namespace RENRINO.Tests
 
             Wait(ui.Open(904));                      // a higher group over it, closed by a lower open
             Assert.True(ui.IsActive(904) && ui.IsActive(901));
+            Assert.Equal(ui.GetWindowLayerRectTransform(2).childCount - 1, View(904).Transform.GetSiblingIndex());   // drawn on top
             Wait(ui.Open(902));
             Assert.False(ui.IsShowing(904));
             Assert.Equal(new[] { 901, 902, 903 }, ui.FindShowingWindowViewKeyArray().Where(k => k > 900).OrderBy(k => k));
@@ -194,6 +203,18 @@ namespace RENRINO.Tests
             Wait(ui.OpenByQueue(901));
             Assert.True(ui.IsActive(901));
             Wait(ui.CloseByQueue(901));
+
+            failed = false;
+            ui.OpenByQueue(905);
+            Assert.True(World.Until(() => TestWinSlow.Go != null, 5));   // 905 is opening, so the next two wait in the queue
+            ui.OpenByQueue(999).Catch(e => { failed = true; });
+            EngineLoop.RunFor(0.1f);
+            var open = ui.OpenByQueue(901);
+            EngineLoop.RunFor(0.1f);
+            TestWinSlow.Go();
+            Wait(open);
+            Assert.True(failed && ui.IsActive(901));
+            Wait(ui.CloseByQueue(905)); Wait(ui.CloseByQueue(901));
         }
 
         [Fact]

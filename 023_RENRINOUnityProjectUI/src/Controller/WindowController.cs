@@ -944,7 +944,12 @@ namespace RENRINO.Unity.Project.UI.Controller
                 mOpenCount = 0;
                 mIsShowing = false;
 
-                DestroyView(mView);
+                // A mutex group lists a window once per open, so a second entry finds the view
+                // already destroyed.
+                if (null != mView)
+                {
+                    DestroyView(mView);
+                }
                 mView = null;
             }
 

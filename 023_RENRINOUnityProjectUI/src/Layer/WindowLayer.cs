@@ -92,7 +92,8 @@ namespace RENRINO.Unity.Project.UI.Layer
         
         internal static void RemoveWindowLayerBehavior(WindowLayerBehavior_Normal normalLayerBehavior)
         {
-            if (NormalLayerDic.ContainsKey(normalLayerBehavior.LayerKey))
+            // A refused layer with the same key leaves the registered one in place.
+            if (NormalLayerDic.TryGetValue(normalLayerBehavior.LayerKey, out var showLayer) && showLayer.Behavior == normalLayerBehavior)
             {
                 NormalLayerDic.Remove(normalLayerBehavior.LayerKey);
             }
@@ -238,7 +239,7 @@ namespace RENRINO.Unity.Project.UI.Layer
                 view.SetParent(Behavior.transform);
                 // Moves the view to the end of its siblings so it draws above the layer's other
                 // views.
-                view.SetSiblingIndex(-1);
+                view.SetSiblingIndex(Behavior.transform.childCount - 1);
             }
 
             internal virtual void DoRemoveWindowView(Transform view)
@@ -356,7 +357,11 @@ namespace RENRINO.Unity.Project.UI.Layer
 
         void OnDestroy()
         {
-            WindowLayer.RemoveWindowRootLayer();
+            // Only the registered root clears the layers; a refused second root leaves them.
+            if (WindowLayer.RootLayer?.Behavior == this)
+            {
+                WindowLayer.RemoveWindowRootLayer();
+            }
         }
 
         void FindOrCreateNeedComponent()
