@@ -39,7 +39,7 @@ namespace RENRINO.Tests
         public static TestTip Shown;
         public Vector3 InitPosition { get => transform.position; set => transform.position = value; }
         public void Hide() => gameObject.SetActive(false);
-        public void Show<TMsg>(TMsg msg) { Shown = this; GetComponent<Text>().text = msg.ToString(); }
+        public void Show<TMsg>(TMsg msg) { Shown = this; gameObject.SetActive(true); GetComponent<Text>().text = msg.ToString(); }
         public void PlayAction(System.Action finishCb) => Finish = finishCb;
         public void StopAction() { }
     }
@@ -182,6 +182,12 @@ namespace RENRINO.Tests
             Assert.Equal(new[] { 901, 902, 903 }, ui.FindShowingWindowViewKeyArray().Where(k => k > 900).OrderBy(k => k));
             Wait(ui.Close(902)); Wait(ui.Close(901)); Wait(ui.Close(903));
 
+            ui.ShowTipInCenter<TestTip, string>("first");   // both load at once: the first gives way to the second
+            ui.ShowTipInCenter<TestTip, string>("second");
+            Assert.True(World.Until(() => TestTip.Shown?.GetComponent<Text>().text == "second", 5));
+            Assert.Single(canvas.transform.Cast<Transform>(), t => t.GetComponent<TestTip>() != null);
+            EngineLoop.RunFor(0.1f);                 // both actions have started
+            TestTip.Finish = null;
             ui.ShowTipInCenter<TestTip, string>("hello");
             Assert.True(World.Until(() => TestTip.Finish != null, 5));
             var tip = TestTip.Shown;
@@ -190,6 +196,17 @@ namespace RENRINO.Tests
             Assert.Equal(canvas.transform.position, tip.transform.position);
             TestTip.Finish();
             Assert.False(tip.gameObject.activeInHierarchy);
+
+            TestTip.Finish = null;
+            ui.ShowTipInCenter<TestTip, string>("a");
+            Assert.True(World.Until(() => TestTip.Finish != null, 5));
+            var finishA = TestTip.Finish;
+            TestTip.Finish = null;
+            ui.ShowTipInCenter<TestTip, string>("b");
+            Assert.True(World.Until(() => TestTip.Finish != null, 5));
+            finishA();                               // the replaced tip's action ends late
+            Assert.True(TestTip.Shown.gameObject.activeInHierarchy);
+            TestTip.Finish();
         }
 
         [Fact]

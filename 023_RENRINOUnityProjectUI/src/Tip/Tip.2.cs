@@ -91,14 +91,25 @@ namespace RENRINO.Unity.Project.UI.Tip
             public GameObject TipsGo { get; private set; }
 
             /// <summary>
+            /// Counts the Show calls, so a Show knows when a later one has taken the package over.
+            /// </summary>
+            private int ShowCount { get; set; }
+
+            /// <summary>
             /// Order matters: load, show the content, wait for the tip's action to finish, then
             /// hide and release the object.
             /// </summary>
             public async Promise Show<TMsg>(string url, TMsg content)
             {
+                var showCount = ++ShowCount;
                 await Load(url);
                 Tip.Show(content);
                 await PlayAction();
+                // A later Show has replaced this tip, and what the package holds now is its tip.
+                if (showCount != ShowCount)
+                {
+                    return;
+                }
                 // Tip may already be null here if Hide ran while the action was playing, since
                 // Hide unloads and clears it.
                 Tip?.Hide();
@@ -115,7 +126,10 @@ namespace RENRINO.Unity.Project.UI.Tip
             private async Promise Load(string url)
             {
                 // The object is parented and given its start position before anything shows it.
-                TipsGo = await Loader.LoadGameObject(url);
+                var tipsGo = await Loader.LoadGameObject(url);
+                // A tip whose load finished first, while this one was loading, gives way to it.
+                Hide();
+                TipsGo = tipsGo;
                 TipsGo.transform.SetParent(Parent);
                 Tip = TipsGo.GetComponent<ITip>();
                 Tip.InitPosition = Position;
