@@ -115,7 +115,7 @@ namespace RENRINO.Core.Assembly
             var classStr = data.classIdFullName;
             if(string.IsNullOrEmpty(classStr))
             {
-                throw new AssemblyLoadClassNameEmptyException();;
+                throw new AssemblyLoadClassNameEmptyException();
             }
             
             // Assembly.CreateInstance needs a namespace-qualified name and a public parameterless
