@@ -9,7 +9,7 @@ namespace RENRINO.Core.ObjectPool
     {
         public object Pop(Type type)
         {
-            object temp;
+            object instance;
             // A queue is created on the first Pop of a type; this is what later lets Push accept
             // instances of that type.
             if (!mObjectQueueDic.TryGetValue(type, out var objectQueue))
@@ -22,23 +22,23 @@ namespace RENRINO.Core.ObjectPool
             {
                 // Requires a public parameterless constructor; pooled instances come back as they
                 // were pushed, without being reset.
-                temp = Activator.CreateInstance(type);
+                instance = Activator.CreateInstance(type);
             }
             else
-                temp = objectQueue.Dequeue();
+                instance = objectQueue.Dequeue();
 
-            return temp;
+            return instance;
         }
         
         public object[] Pop(Type type, uint count)
         {
-            var temp = new object[count];
+            var instances = new object[count];
             for (var i = 0; i < count; i++)
             {
-                temp[i] = Pop(type);
+                instances[i] = Pop(type);
             }
 
-            return temp;
+            return instances;
         }
 
         public T Pop<T>() where T : class
@@ -49,13 +49,13 @@ namespace RENRINO.Core.ObjectPool
 
         public T[] Pop<T>(uint count) where T : class
         {
-            var temp = new T[count];
+            var instances = new T[count];
             for (var i = 0; i < count; i++)
             {
-                temp[i] = Pop<T>();
+                instances[i] = Pop<T>();
             }
 
-            return temp;
+            return instances;
         }
         
         public void Push<T>(T value) where T : class
