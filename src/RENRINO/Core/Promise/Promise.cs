@@ -350,10 +350,10 @@ namespace RENRINO.Core.Promise
             {
                 // Copies the loop index so each callback writes its own slot rather than the last
                 // value of i.
-                var single = i;
+                var index = i;
                 promises[i].DoThen<TPromise, TPromiseResult, TPromiseResult>(new Action<TPromiseResult>(result =>
                 {
-                    results[single] = result;
+                    results[index] = result;
                     // The counter is not synchronised; it assumes callbacks arrive one at a time.
                     // For three inputs, the third success raises it to 3 and resolves.
                     if (++finishCount == totalCount)
