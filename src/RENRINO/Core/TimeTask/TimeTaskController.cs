@@ -34,9 +34,9 @@ namespace RENRINO.Core.TimeTask
 
         /// <summary>
         /// One millisecond is 10,000 ticks, for example 250 ms gives 2,500,000 ticks; the long
-        /// literal keeps the product from overflowing uint.
+        /// constant keeps the product from overflowing uint.
         /// </summary>
-        private static long MillisecondsToTicks(uint millisecods) => millisecods * 10000L;
+        private static long MillisecondsToTicks(uint milliseconds) => milliseconds * System.TimeSpan.TicksPerMillisecond;
 
         public static long CreateAction(uint triggerMillisecond, uint loopMillisecond, uint loopCount, System.Action triggerAction)
         {
