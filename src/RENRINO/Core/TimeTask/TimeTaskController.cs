@@ -94,17 +94,17 @@ namespace RENRINO.Core.TimeTask
         /// </summary>
         private static void CheckIsIncreasing()
         {
-            long tempTick = 0;
+            long previousTick = 0;
 
             foreach (TimeAction timeAction in sTimeActionLink)
             {
-                if (timeAction.TriggerTick < tempTick)
+                if (timeAction.TriggerTick < previousTick)
                 {
                     Print.Print.Error("出现非递增的计时任务");
                     break;
                 }
 
-                tempTick = timeAction.TriggerTick;
+                previousTick = timeAction.TriggerTick;
             }
 
             return;
