@@ -234,15 +234,15 @@ namespace RENRINO.Unity.Component
         private void GetTargetOffsetOfClick(out Vector4 safeOffset)
         {
             //获取安全区域
-            Rect save = AdapterSafeArea.GetSafeArea();
+            Rect safeArea = AdapterSafeArea.GetSafeArea();
             //获取顶部偏移量
-            float toTopOffset = Screen.height - save.yMax + AdapterSafeArea.CustomOffsetHeight;
+            float toTopOffset = Screen.height - safeArea.yMax + AdapterSafeArea.CustomOffsetHeight;
             //获取底部偏移量
-            float toBottomOffset = save.yMin + AdapterSafeArea.CustomOffsetHeight;
+            float toBottomOffset = safeArea.yMin + AdapterSafeArea.CustomOffsetHeight;
             //获取左侧安全区偏移量
-            float toLeftOffset = save.xMin + AdapterSafeArea.CustomOffsetWidth;
+            float toLeftOffset = safeArea.xMin + AdapterSafeArea.CustomOffsetWidth;
             //获取右侧安全区偏移量
-            float toRightOffset = Screen.width - save.xMax + AdapterSafeArea.CustomOffsetWidth;
+            float toRightOffset = Screen.width - safeArea.xMax + AdapterSafeArea.CustomOffsetWidth;
 
             //顶部进行机型适配
             float top = mIsAdapterModelTop ? toTopOffset : mIsAdapterModelBottom ? -toBottomOffset : 0;

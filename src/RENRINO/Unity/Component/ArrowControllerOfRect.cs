@@ -30,11 +30,11 @@ namespace RENRINO.Unity.Component
             ContainerHeight = RectTransform.rect.size.y;
             ContainerHalfWidth = ContainerWidth / 2.0f;
             ContainerHalfHeight = ContainerHeight / 2.0f;
-            var containerSqrDiagnoal = (float)Math.Sqrt((ContainerWidth * ContainerWidth) + (ContainerHeight * ContainerHeight));
+            var containerDiagonal = (float)Math.Sqrt((ContainerWidth * ContainerWidth) + (ContainerHeight * ContainerHeight));
             // The cosine at the diagonal is the threshold between hitting a side edge and hitting
             // the top or bottom edge. Example: for a 300 by 400 rect, diagonal 500, the threshold
             // is 0.8.
-            ContainerMaxCos = ContainerHeight / containerSqrDiagnoal;
+            ContainerMaxCos = ContainerHeight / containerDiagonal;
             ContainerMinCos = -ContainerMaxCos;
         }
 
@@ -68,17 +68,17 @@ namespace RENRINO.Unity.Component
             // half-height.
             if (cos < ContainerMaxCos && cos > ContainerMinCos)
             {
-                float kxk2 = cos / sin;
+                float cotangent = cos / sin;
                 moveXoffest = (sin >= 0 ? -1 : 1) * ContainerHalfWidth;
                 // sin is nonzero here, because |cos| below the threshold keeps the direction away
                 // from the vertical axis.
-                moveYoffest = -(kxk2 * moveXoffest);
+                moveYoffest = -(cotangent * moveXoffest);
             }
             else
             {
-                float kxk2 = sin / cos;
+                float tangent = sin / cos;
                 moveYoffest = (cos >= 0 ? 1 : -1) * ContainerHalfHeight;
-                moveXoffest = -(kxk2 * moveYoffest);
+                moveXoffest = -(tangent * moveYoffest);
             }
             arrowGo.transform.localPosition = new Vector3(moveXoffest, moveYoffest, 0);
         }

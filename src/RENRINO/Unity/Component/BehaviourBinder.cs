@@ -82,7 +82,7 @@ namespace RENRINO.Unity.Component
                 {
                     // The map is built lazily on first access, from the serialized list. Later
                     // changes to the list are not reflected.
-                    mComponentDic = new Dictionary<string, UnityEngine.Object>(); ;
+                    mComponentDic = new Dictionary<string, UnityEngine.Object>();
 
                     foreach (var item in componentBinderList)
                     {

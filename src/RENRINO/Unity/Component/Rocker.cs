@@ -127,8 +127,8 @@ namespace RENRINO.Unity.Component
             {
                 // The touch is converted to local space, and a press on an invalid node counts
                 // only when it falls inside the background rect.
-                var validRect = (Vector3)(transform.worldToLocalMatrix * new Vector4(touchPoint.x, touchPoint.y, touchPoint.z, 1.0f));
-                if (!background.rectTransform.rect.Contains(validRect))
+                var localTouchPoint = (Vector3)(transform.worldToLocalMatrix * new Vector4(touchPoint.x, touchPoint.y, touchPoint.z, 1.0f));
+                if (!background.rectTransform.rect.Contains(localTouchPoint))
                 {
                     return;
                 }
