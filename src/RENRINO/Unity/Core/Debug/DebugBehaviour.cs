@@ -16,7 +16,7 @@ namespace RENRINO.Unity.Core.Debug
         private Color mRed = new Color();
         private Color mYellow = new Color();
         private Color mWhite = new Color();
-        private Color mRed2 = new Color();
+        private Color mDarkRed = new Color();
 
         private void Awake()
         {
@@ -29,7 +29,7 @@ namespace RENRINO.Unity.Core.Debug
             ColorUtility.TryParseHtmlString("#FF4343", out this.mRed);
             ColorUtility.TryParseHtmlString("#FFA100", out this.mYellow);
             ColorUtility.TryParseHtmlString("#FFFFFF", out this.mWhite);
-            ColorUtility.TryParseHtmlString("#AB5C5C", out this.mRed2);
+            ColorUtility.TryParseHtmlString("#AB5C5C", out this.mDarkRed);
 
             // Subscribes on the main-thread log event, so messages from other threads are not
             // collected here. The handler is removed when the overlay is closed.
@@ -45,7 +45,7 @@ namespace RENRINO.Unity.Core.Debug
             // Only errors and exceptions keep their stack trace, shown in a darker red below the
             // message.
             mStringBuilder.Append(
-                type == LogType.Error || type == LogType.Exception ? this.FormatColorStr("\n" + stacktrace, this.mRed2) : "");
+                type == LogType.Error || type == LogType.Exception ? this.FormatColorStr("\n" + stacktrace, this.mDarkRed) : "");
             // A blank line separates entries. The builder grows until Clear is pressed.
             mStringBuilder.Append("\n\n");
         }
