@@ -76,8 +76,8 @@ namespace RENRINO.Unity.Core.Extension.Dictionary
         {
             // The reverse index is updated only when the forward insert succeeds, so both maps
             // stay in step.
-            bool flag = Dic.TryAdd(key, value);
-            if (flag)
+            bool bSucceeded = Dic.TryAdd(key, value);
+            if (bSucceeded)
             {
                 if (!VToKeySet.ContainsKey(value))
                 {
@@ -87,7 +87,7 @@ namespace RENRINO.Unity.Core.Extension.Dictionary
                 VToKeySet[value].Add(key);
             }
 
-            return flag;
+            return bSucceeded;
         }
 
         /// <summary>
