@@ -38,7 +38,7 @@ namespace RENRINO.Unity.Core.ScriptableObject
                 if (!string.IsNullOrEmpty(AssetFilePath))
                 {
                     // The parent directory is created before the path is handed out.
-                    CreateDirection(Path.GetDirectoryName(AssetFilePath));
+                    CreateDirectory(Path.GetDirectoryName(AssetFilePath));
                     mEditorAssetPath = AssetFilePath;
                 }                
                 else
@@ -115,7 +115,7 @@ namespace RENRINO.Unity.Core.ScriptableObject
             }
         }        
 
-        private void CreateDirection(string dirPath)
+        private void CreateDirectory(string dirPath)
         {
             if (!Directory.Exists(dirPath))
             {
