@@ -142,11 +142,10 @@ namespace RENRINO.Unity.FrameWork {
             }
 
             /// <summary>
-            /// Unity passes true when the app pauses; the parameter name says focus but it is the
-            /// pause state.
+            /// Unity passes true when the app pauses.
             /// </summary>
-            private void OnApplicationPause(bool _hasFocus) {
-                ApplicationEventMgr?.ApplicationPause(_hasFocus);
+            private void OnApplicationPause(bool isPause) {
+                ApplicationEventMgr?.ApplicationPause(isPause);
             }
 
             private void OnApplicationQuit() {
