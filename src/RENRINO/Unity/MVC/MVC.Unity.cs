@@ -79,8 +79,8 @@ namespace RENRINO.Unity.MVC
                         isInit = true;
                         try
                         {
-                            var classs = data.GetClassTypesFromCustomAttribute<RegisterAttribute>();
-                            Create(classs);
+                            var classTypes = data.GetClassTypesFromCustomAttribute<RegisterAttribute>();
+                            Create(classTypes);
                             await Init();
                         }
                         finally
