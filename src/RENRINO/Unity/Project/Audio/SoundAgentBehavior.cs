@@ -17,7 +17,7 @@ namespace RENRINO.Unity.Project.Audio
 
         private void OnDestroy()
         {
-            Group.SoundGroup.RemoSoundAgentBehavior(this);
+            Group.SoundGroup.RemoveSoundAgentBehavior(this);
         }
 
         internal abstract string GroupName { get; set; }
@@ -44,7 +44,7 @@ namespace RENRINO.Unity.Project.Audio
                 {
                     soundAgent = iter;
                     // MaxValue here marks that the agent found is idle, which the flag names below
-                    // read inverted.
+                    // read as stopping.
                     minInvokeTime = DateTime.MaxValue;
                     break;
                 }
@@ -55,13 +55,13 @@ namespace RENRINO.Unity.Project.Audio
                 }
             }
 
-            bool bFindSoudAgent = null != soundAgent;
-            bool bFindSoudAgentNotStoping = bFindSoudAgent && minInvokeTime == DateTime.MaxValue;
+            bool bFindSoundAgent = null != soundAgent;
+            bool bFindSoundAgentStoping = bFindSoundAgent && minInvokeTime == DateTime.MaxValue;
             // Uses == rather than >=, so the limit holds only while agents are added solely
             // through this method.
             bool bArriveAudioSourceLimit = 0 < this.AudioSourceLimitCount && this.SoundAgentList.Count == this.AudioSourceLimitCount;
-            bool bCreateNewSoundAgent = !bFindSoudAgent || (!bFindSoudAgentNotStoping && !bArriveAudioSourceLimit);
-            bool bCovertPlaying = bFindSoudAgentNotStoping || this.IsCoverPlaying;
+            bool bCreateNewSoundAgent = !bFindSoundAgent || (!bFindSoundAgentStoping && !bArriveAudioSourceLimit);
+            bool bCoverPlaying = bFindSoundAgentStoping || this.IsCoverPlaying;
 
             if (bCreateNewSoundAgent)
             {
@@ -71,7 +71,7 @@ namespace RENRINO.Unity.Project.Audio
                 soundAgent = new SoundAgent(this, source);
                 this.SoundAgentList.Add(soundAgent);
             }
-            else if (!bCovertPlaying)
+            else if (!bCoverPlaying)
             {
                 soundAgent = null;
             }

@@ -388,12 +388,12 @@ namespace RENRINO.Unity.Project.Audio.Agent
         /// </summary>
         private IEnumerator FadeTo(float originVolume, Func<float> targetVolume, float duration)
         {
-            var radio = 0f;
-            while (radio < 1)
+            var ratio = 0f;
+            while (ratio < 1)
             {
                 // this.Time / this.Length is NaN when there is no clip, because Length is then 0.
-                radio = this.Loop ? radio + UnityEngine.Time.deltaTime / duration : Math.Max(radio + UnityEngine.Time.deltaTime / duration, this.Time / this.Length);
-                this.AudioSource.volume = UnityEngine.Mathf.Lerp(originVolume, targetVolume(), radio);
+                ratio = this.Loop ? ratio + UnityEngine.Time.deltaTime / duration : Math.Max(ratio + UnityEngine.Time.deltaTime / duration, this.Time / this.Length);
+                this.AudioSource.volume = UnityEngine.Mathf.Lerp(originVolume, targetVolume(), ratio);
 				yield return new UnityEngine.WaitForEndOfFrame();
             }
             // Snaps to the exact target after the lerp, which can overshoot a ratio of 1.

@@ -325,7 +325,7 @@ namespace RENRINO.Unity.Project.Audio.Group
             SoundGroup newSoundGroup = SoundGroup.GetOrAddGroup(soundAgentBehavior.GroupName);
             newSoundGroup.AddSoundAgent(soundAgentBehavior);
         }
-        static public void RemoSoundAgentBehavior(SoundAgentBehavior soundAgentBehavior)
+        static public void RemoveSoundAgentBehavior(SoundAgentBehavior soundAgentBehavior)
         {
             if (soundAgentBehavior.GroupName == null)
             {
@@ -363,9 +363,9 @@ namespace RENRINO.Unity.Project.Audio.Group
         {
             foreach (var item in sSoundGroupDic.Values)
             {
-                foreach (var id in item.mSoundAgentSet)
+                foreach (var soundAgent in item.mSoundAgentSet)
                 {
-                    if (id.SoundId == soundId)
+                    if (soundAgent.SoundId == soundId)
                     {
                         return item;
                     }
