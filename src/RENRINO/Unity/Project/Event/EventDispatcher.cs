@@ -22,7 +22,7 @@ namespace RENRINO.Unity.Project.Event
         /// Pending delayed emits keyed by event; presence of a key means a delayed trigger is
         /// already waiting for it.
         /// </summary>
-        private Dictionary<TKey, object[]> EmitCacheDir { get; } = new();
+        private Dictionary<TKey, object[]> EmitCacheDic { get; } = new();
         /// <summary>
         /// When true, emitting a key with no handler logs a warning; subclasses can override to
         /// silence it.
@@ -260,9 +260,9 @@ namespace RENRINO.Unity.Project.Event
         {
             // Only the first emit during the wait schedules a trigger; later emits just overwrite
             // the stored arguments, so three emits with 1, 2, 3 fire once with 3.
-            if (!EmitCacheDir.TryAdd(eventKey, args))
+            if (!EmitCacheDic.TryAdd(eventKey, args))
             {
-                EmitCacheDir[eventKey] = args;
+                EmitCacheDic[eventKey] = args;
                 return;
             }
 
@@ -271,7 +271,7 @@ namespace RENRINO.Unity.Project.Event
             await Task.Delay(1);
             // The arguments are taken out here rather than reused from the first call, so the last
             // stored arguments win and the key is free for the next batch.
-            EmitCacheDir.Remove(eventKey, out args);
+            EmitCacheDic.Remove(eventKey, out args);
             TriggerActionListener<TActionHandler, TActionDelegate>(eventKey, args);
         }
 
@@ -316,8 +316,7 @@ namespace RENRINO.Unity.Project.Event
                 {
                     // A key already holding a handler of another signature fails this cast; it is
                     // turned into a message listing both argument lists.
-                    var handlerT = (T)handler;
-                    return handlerT;
+                    return (T)handler;
                 }
                 catch (InvalidCastException)
                 {
