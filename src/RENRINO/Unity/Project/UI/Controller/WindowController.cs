@@ -323,7 +323,7 @@ namespace RENRINO.Unity.Project.UI.Controller
             // Unregistering comes first so no event reaches the view while it animates out.
             if (isUnRegister == true)
             {
-                View.Event.DoUnregisterAction.Invoke();
+                View.Event.DoUnregisterEvent.Invoke();
             }
 
             View.Event.DoPreHide.Invoke();

@@ -17,7 +17,7 @@ namespace RENRINO.Unity.Project.UI.Event
         public System.Action DoRegisterEvent;
         public Action<float> DoUpdate;
         public Action<float> DoFixedUpdate;
-        public System.Action DoUnregisterAction;
+        public System.Action DoUnregisterEvent;
         public System.Action DoPreHide;
         public System.Action DoHide;
         public System.Action DoClose;

@@ -96,7 +96,7 @@ namespace RENRINO.Unity.Project.UI.View
                     mEvent.DoRegisterEvent = OnRegisterEvent;
                     mEvent.DoUpdate = OnUpdate;
                     mEvent.DoFixedUpdate = OnFixedUpdate;
-                    mEvent.DoUnregisterAction = OnUnregisterEvent;
+                    mEvent.DoUnregisterEvent = OnUnregisterEvent;
                     mEvent.DoPreHide = OnPreHide;
                     mEvent.DoHide = () => OnHide();
                     mEvent.DoClose = OnClose;
