@@ -358,11 +358,11 @@ namespace RENRINO.Unity.Project.UI
         public int[] FindShowingWindowViewKeyArray()
         {
             List<int> windowKeyList = new List<int>();
-            foreach (KeyValuePair<int, WindowController> cb in WinKeyToWindowCtlDic)
+            foreach (KeyValuePair<int, WindowController> pair in WinKeyToWindowCtlDic)
             {
-                if (cb.Value.IsShow)
+                if (pair.Value.IsShow)
                 {
-                    windowKeyList.Add(cb.Key);
+                    windowKeyList.Add(pair.Key);
                 }
             }
             return windowKeyList.ToArray();
@@ -374,11 +374,11 @@ namespace RENRINO.Unity.Project.UI
         public int[] FindActiveWindowViewKeyArray()
         {
             List<int> windowKeyList = new List<int>();
-            foreach (KeyValuePair<int, WindowController> cb in WinKeyToWindowCtlDic)
+            foreach (KeyValuePair<int, WindowController> pair in WinKeyToWindowCtlDic)
             {
-                if (cb.Value.IsActive)
+                if (pair.Value.IsActive)
                 {
-                    windowKeyList.Add(cb.Key);
+                    windowKeyList.Add(pair.Key);
                 }
             }
             return windowKeyList.ToArray();
@@ -389,17 +389,17 @@ namespace RENRINO.Unity.Project.UI
         public int[] FindActiveWindowViewKeyArrayByOrder()
         {
             SortedList<long, int> windowKeyByOrderList = new SortedList<long, int>();
-            foreach (KeyValuePair<int, WindowController> cb in WinKeyToWindowCtlDic)
+            foreach (KeyValuePair<int, WindowController> pair in WinKeyToWindowCtlDic)
             {
-                if (!cb.Value.IsActive)
+                if (!pair.Value.IsActive)
                 {
                     continue;
                 }
                 // Sort key is layer*100 + sibling index, e.g. layer 2 with sibling 5 gives 205.
                 // This assumes fewer than 100 siblings per layer; two windows with equal keys make
                 // SortedList.Add throw.
-                long winShowOrderKey = cb.Value.View.CurLayer * 100 + cb.Value.View.Behavior.transform.GetSiblingIndex();
-                windowKeyByOrderList.Add(winShowOrderKey, cb.Key);
+                long winShowOrderKey = pair.Value.View.CurLayer * 100 + pair.Value.View.Behavior.transform.GetSiblingIndex();
+                windowKeyByOrderList.Add(winShowOrderKey, pair.Key);
             }
             return windowKeyByOrderList.Values.ToArray();
         }
