@@ -44,9 +44,9 @@ namespace RENRINO.Unity.Project.UI.Layer
             
             // Layer objects run before the root in execution order, so they may already be
             // registered here.
-            foreach (var layerBehavior in NormalLayerDic.Values)
+            foreach (var showLayer in NormalLayerDic.Values)
             {
-                if (layerBehavior.Behavior.transform.parent != rootLayerBehavior.transform)
+                if (showLayer.Behavior.transform.parent != rootLayerBehavior.transform)
                 {
                     Debug.LogError("不允许窗口层挂载在非根节点下");
                     return;
