@@ -33,53 +33,53 @@ namespace RENRINO.Unity.Project.UI.Group
 
         internal static Promise HideLastView(WindowController winCtl, bool withAction)
         {
-            var win = GetWinGroup(winCtl.ViewGroup);
-            return win.DoHideLastView(winCtl, withAction);
+            var winGroup = GetWinGroup(winCtl.ViewGroup);
+            return winGroup.DoHideLastView(winCtl, withAction);
         }
 
         internal static Promise OpenCurView(WindowController winCtl, bool withAction)
         {
-            var win = GetWinGroup(winCtl.ViewGroup);
-            return win.DoOpenCurView(winCtl, withAction);
+            var winGroup = GetWinGroup(winCtl.ViewGroup);
+            return winGroup.DoOpenCurView(winCtl, withAction);
         }
 
         internal static Promise<bool> CloseCurView(WindowController winCtl, bool withAction)
         {
-            var win = GetWinGroup(winCtl.ViewGroup);
-            return win.DoCloseCurView(winCtl, withAction);
+            var winGroup = GetWinGroup(winCtl.ViewGroup);
+            return winGroup.DoCloseCurView(winCtl, withAction);
         }
 
         internal static Promise ShowLastView(WindowController winCtl, bool withAction)
         {
-            var win = GetWinGroup(winCtl.ViewGroup);
-            return win.DoShowLastView(winCtl, withAction);
+            var winGroup = GetWinGroup(winCtl.ViewGroup);
+            return winGroup.DoShowLastView(winCtl, withAction);
         }
 
         internal static void CloseAllView(EnumWindowGroup windowGroup)
         {
-            var win = GetWinGroup(windowGroup);
-            win.DoCloseAllView();
+            var winGroup = GetWinGroup(windowGroup);
+            winGroup.DoCloseAllView();
         }
 
         internal static void Clear()
         {
-            foreach (var win in GroupDic.Values)
+            foreach (var winGroup in GroupDic.Values)
             {
-                win.DoClearAllView();
+                winGroup.DoClearAllView();
             }
         }
 
         private static WindowGroup GetWinGroup(EnumWindowGroup windowGroup)
         {
-            GroupDic.TryGetValue(windowGroup, out var win);
+            GroupDic.TryGetValue(windowGroup, out var winGroup);
             // eNone gets a Coexist group; every other group gets its own Mutex group, so windows
             // in different stacking groups never hide one another.
-            if (win == null)
+            if (winGroup == null)
             {
                 switch (windowGroup)
                 {
                     case EnumWindowGroup.eNone:
-                        win = new Coexist();
+                        winGroup = new Coexist();
                         break;
                     case EnumWindowGroup.eBase:
                     case EnumWindowGroup.eNormal:
@@ -87,14 +87,14 @@ namespace RENRINO.Unity.Project.UI.Group
                     case EnumWindowGroup.eLevel1:
                     case EnumWindowGroup.eLevel2:
                     case EnumWindowGroup.eLevel3:
-                        win = new Mutex();
+                        winGroup = new Mutex();
                         break;
                 }
 
-                GroupDic.Add(windowGroup, win);
+                GroupDic.Add(windowGroup, winGroup);
             }
 
-            return win;
+            return winGroup;
         }
 
         /// <summary>
