@@ -57,8 +57,7 @@ namespace RENRINO.Unity.SDK
         {
             // Returns null, not a promise, when no SDK or no login package exists; callers must
             // check.
-            var p = mLogin?.Login();
-            return p;
+            return mLogin?.Login();
         }
 
         /// <summary>
@@ -67,8 +66,7 @@ namespace RENRINO.Unity.SDK
         /// <returns></returns>
         public static Promise<User.Data> UserData()
         {
-            var p = mLogin?.UserData();
-            return p;
+            return mLogin?.UserData();
         }
 
         /// <summary>
@@ -108,9 +106,7 @@ namespace RENRINO.Unity.SDK
             {
                 // An exception thrown synchronously by sdkFunc is not caught here, unlike the
                 // Action overload.
-                var p = sdkFunc(targetSDK);
-                var result = p.Catch(e => Debug.LogError($"<{targetSDK.GetType()}>抛出错误:{e}"));
-                return result;
+                return sdkFunc(targetSDK).Catch(e => Debug.LogError($"<{targetSDK.GetType()}>抛出错误:{e}"));
             }
             else
             {
