@@ -127,7 +127,7 @@ namespace Battleship.Construction
         /// Only buildings of type 8 expose the attack model; for others every attack member returns
         /// its neutral value.
         /// </summary>
-        private AttackModel Attack => this.Building?.type == 8 ? mAttack : null;
+        private AttackModel Attack => this.Building?.type == (int)TE_buildingType.eAttack ? mAttack : null;
 
         public bool IsAttackConstruction => null != Attack;
 

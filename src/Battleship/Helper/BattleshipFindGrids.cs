@@ -28,17 +28,17 @@ namespace Battleship.Helper
 			
 			switch(build.locationType)
             {
-				case 1:
+				case (int)TE_buildingLocationType.eNotLimit:
 					// Returns the live map list itself, unfiltered, so banned or occupied grids
 					// are included.
 					return this.Battleship.MapGridList;
-				case 4:
+				case (int)TE_buildingLocationType.ePeripheral:
 					return FindPeripheral();
-				case 3:
+				case (int)TE_buildingLocationType.eEdge:
 					return FindEdge();
-				case 2:
+				case (int)TE_buildingLocationType.eEmptyPlace:
 					return FindEmptyPlace();
-				case 5:
+				case (int)TE_buildingLocationType.eBottomEdge:
 				    return FindBottomEdge();
 			}
 
