@@ -17,9 +17,9 @@ namespace Bullet
         {
             // The bullet leaves 45 degrees left or right of the attacker's heading, picked at
             // random.
-            var rad = Attacker.Rotation.eulerAngles.z + (UnityEngine.Random.value < 0.5f ? -45 : 45);
+            var angle = Attacker.Rotation.eulerAngles.z + (UnityEngine.Random.value < 0.5f ? -45 : 45);
             mPosition = Attacker.EmitPosition;
-            mRotation = Quaternion.AngleAxis(rad, Vector3.forward);
+            mRotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
 
         protected override void InitView()
@@ -45,15 +45,15 @@ namespace Bullet
             var len = dis.magnitude;
             // If the bullet is exactly on the receiver, len is zero and the direction is not a
             // number.
-            var tar = dis / len;
-            double targetRadian = Vector2.SignedAngle(Vector3.up, tar);
-            var rotationTarget = Quaternion.AngleAxis((float)targetRadian, Vector3.forward);
+            var targetDirection = dis / len;
+            double targetAngle = Vector2.SignedAngle(Vector3.up, targetDirection);
+            var rotationTarget = Quaternion.AngleAxis((float)targetAngle, Vector3.forward);
 
             // The sprite faces +y, so 90 degrees is added to the z angle to get the forward
             // direction from the x axis.
-            targetRadian = mRotation.eulerAngles.z + 90;
-            var move = new Vector3((float)Math.Cos(targetRadian * Mathf.Deg2Rad),
-                (float)Math.Sin(targetRadian * Mathf.Deg2Rad), 0);
+            targetAngle = mRotation.eulerAngles.z + 90;
+            var move = new Vector3((float)Math.Cos(targetAngle * Mathf.Deg2Rad),
+                (float)Math.Sin(targetAngle * Mathf.Deg2Rad), 0);
 
 
             mPosition += move * (dt * TdBullet.moveSpeed);
@@ -75,14 +75,14 @@ namespace Bullet
 
         public override bool IsImpact()
         {
-            var b = (Receiver.Position - mPosition).sqrMagnitude <= TdBullet.hitSqrRange;
+            var isImpact = (Receiver.Position - mPosition).sqrMagnitude <= TdBullet.hitSqrRange;
 
-            if (b)
+            if (isImpact)
             {
                 FrameWork.AudioMgr.PlayEffect(TC_audio.TrackBulletHit);
             }
 
-            return b;
+            return isImpact;
         }
 
         public override bool IsImpactDestroy()
