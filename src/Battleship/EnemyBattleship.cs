@@ -56,9 +56,7 @@ namespace Battleship
 
         public async Promise LoadView(Transform parent)
         {
-            var prefab = await FrameWork.LoadMgr.LoadGameObject(EMENY_BATTLESHIP_PREFAB_URL);
-
-            GameObject root = prefab;
+            GameObject root = await FrameWork.LoadMgr.LoadGameObject(EMENY_BATTLESHIP_PREFAB_URL);
 
             root.transform.SetParent(parent);
             root.transform.localScale = Vector3.one;
