@@ -38,8 +38,8 @@ namespace ExcelTable {
         /// </summary>
         private static Dictionary<string, Dictionary<string, TD>> sTableClassDic = new Dictionary<string, Dictionary<string, TD>>();
 
-        private static Dictionary<K, V> ParseData<K, V>(string obj) {
-            return ExcelTable.Tool.Parse.Json<K, V>(obj);
+        private static Dictionary<K, V> ParseData<K, V>(string data) {
+            return ExcelTable.Tool.Parse.Json<K, V>(data);
         }
         
         /// <summary>
