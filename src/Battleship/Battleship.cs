@@ -317,11 +317,11 @@ namespace Battleship
             // 属性
             RemoveInitProperty(grid.Model.ConstructionInitProperty);
 
-            var dirtyPosSet = ConstructionBuilder.DestroyGrid(grid);
+            var updateGridSet = ConstructionBuilder.DestroyGrid(grid);
             // Run stats are rebuilt again once the building is off the grid.
             UpdateRunProperty();
             // 更新UI
-            UpdateBattleshipGrids(dirtyPosSet,
+            UpdateBattleshipGrids(updateGridSet,
                 refreshBattleshipGrid => { refreshBattleshipGrid.RefreshConstruction(); });
 
             return true;
