@@ -235,7 +235,7 @@ namespace ExcelTable {
             public static Dictionary<K, V> Null<K, V>(string data) {
                 // Returns an empty dictionary only when K and V are string and Dictionary<string,
                 // object[]>; for other types the cast gives null.
-                return ((object)new Dictionary<string, Dictionary<string, object[]>>() as Dictionary<K, V>);
+                return (new Dictionary<string, Dictionary<string, object[]>>() as Dictionary<K, V>);
             }
             
             public static Dictionary<K, V> Json<K, V>(string data) {
