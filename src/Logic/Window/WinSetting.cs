@@ -7,7 +7,7 @@ using static GameFrameWork;
 
 namespace Logic.Window
 {
-    [RegisterWindow(5, "Prefabs/Windows/WinSetting", 3u, (EnumWindowGroup)3, (EnumWindowCreateMode)0)]
+    [RegisterWindow((int)EnumWindowKey.eWinSetting, "Prefabs/Windows/WinSetting", (uint)EnumWindowLayerKey.ePop, EnumWindowGroup.eLevel3, EnumWindowCreateMode.Singleton)]
     public class WinSetting : WindowView<WinSettingBehaviour>
     {
         /// <summary>
@@ -47,8 +47,8 @@ namespace Logic.Window
 
         private void OnCloseClickHandler()
         {
-            // Must match the id 5 in RegisterWindow above.
-            FrameWork.UIMgr.Close(5);
+            // Must match the key in RegisterWindow above.
+            FrameWork.UIMgr.Close((int)EnumWindowKey.eWinSetting);
         }
 
         private void OnPrivacyPolicyClickHandler()
