@@ -48,19 +48,19 @@ public class LittleThingsMgr {
     }
 
     private void SpawnReceiver() {
-        PlayerBattleship receiver = BattleshipMgr.Instance.GetPlayerBattleship();
+        PlayerBattleship player = BattleshipMgr.Instance.GetPlayerBattleship();
        
-        var                          o         = Pool.Pop<OtherReceiver.OtherReceiver>();
+        var                          receiver  = Pool.Pop<OtherReceiver.OtherReceiver>();
         // Spawns on a circle of half the larger screen dimension, scaled by camera zoom, around
         // the player.
-        Vector3                      position  = receiver.WorldPosition + (Vector3)UnityEngine.Random.insideUnitCircle.normalized * GameController.Instance.BattleCameraScale * System.Math.Max(Screen.height, Screen.width)/2f;
+        Vector3                      position  = player.WorldPosition + (Vector3)UnityEngine.Random.insideUnitCircle.normalized * GameController.Instance.BattleCameraScale * System.Math.Max(Screen.height, Screen.width)/2f;
         // Heads roughly toward the player, with a random offset of up to 2500 units so paths miss
         // it.
-        Vector3                      direction = ((receiver.WorldPosition - position)+(Vector3)UnityEngine.Random.insideUnitCircle*2500).normalized;
+        Vector3                      direction = ((player.WorldPosition - position)+(Vector3)UnityEngine.Random.insideUnitCircle*2500).normalized;
         var                          tdEnemy   = RENRINO.Core.Util.Util.Random.Range(TD_otherEnemy.AllData());
-        o.Init(tdEnemy,position, direction);
-        o.LoadView(GameContainer.Instance.enemyContainer.transform);
-        OtherReceiverDic.Add(o.Id, o);
+        receiver.Init(tdEnemy,position, direction);
+        receiver.LoadView(GameContainer.Instance.enemyContainer.transform);
+        OtherReceiverDic.Add(receiver.Id, receiver);
     }
 
     /// <summary>
@@ -86,21 +86,21 @@ public class LittleThingsMgr {
 
     /// <summary>
     /// Returns the nearest live receiver only if it is strictly within attackRange. With no receivers
-    /// the distance stays 0, but results is null, so null is returned.
+    /// the distance stays 0, but closest is null, so null is returned.
     /// </summary>
     public IOtherReceiver FindClosestReceiver(Vector3 position) {
         float             minSqrMagnitude  = 0;
-        IOtherReceiver results = null;
+        IOtherReceiver closest = null;
 
         foreach (var receiver in OtherReceiverDic.Values) {
             if (receiver.IsDestroy) continue;
-            float flag=(position - receiver.Position).sqrMagnitude;
-            if(results == null || flag < minSqrMagnitude) {
-                results        = receiver;
-                minSqrMagnitude   = flag;
+            float sqrMagnitude=(position - receiver.Position).sqrMagnitude;
+            if(closest == null || sqrMagnitude < minSqrMagnitude) {
+                closest        = receiver;
+                minSqrMagnitude   = sqrMagnitude;
             }
         }
-        if(minSqrMagnitude< TC_global.attackRange*TC_global.attackRange) return results;
+        if(minSqrMagnitude< TC_global.attackRange*TC_global.attackRange) return closest;
         return null;
 
     }
