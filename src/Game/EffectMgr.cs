@@ -76,8 +76,8 @@ public class EffectMgr {
         Vector3[] points = new Vector3[pointCount];
         for (int i = 1; i <= pointCount; i++) {
             // t runs from 1/pointCount up to exactly 1, so the last point equals endPos.
-            float timer = (float)i / pointCount;
-            points[i - 1] = Bezier2(startPos,controlPos,endPos,timer);
+            float t = (float)i / pointCount;
+            points[i - 1] = Bezier2(startPos,controlPos,endPos,t);
         }
         return points;
     }

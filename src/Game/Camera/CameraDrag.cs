@@ -36,10 +36,10 @@ namespace Game.Camera
         {
             // Moves against the drag direction in the rotated frame, so the content follows the
             // finger, then takes the offset from the anchor.
-            var someV3 = (transform.position - mCurRotation *(Vector3)deltaVector) - (Vector3)mCurPosition;
+            var offset = (transform.position - mCurRotation *(Vector3)deltaVector) - (Vector3)mCurPosition;
 
             // Undoes the rotation so the offset can be clamped on the map's own axes.
-            var dragV3 = Quaternion.Inverse(mCurRotation)*someV3;
+            var dragV3 = Quaternion.Inverse(mCurRotation)*offset;
 
             // Clamps both axes to the limits set in Awake, so the view never leaves the map.
             dragV3.x = dragV3.x <= mMinLimitDragCameraOffsetPos.x ? mMinLimitDragCameraOffsetPos.x : dragV3.x;
@@ -51,8 +51,8 @@ namespace Game.Camera
             dragV3.y = dragV3.y >= mMaxLimitDragCameraOffsetPos.y ? mMaxLimitDragCameraOffsetPos.y : dragV3.y;
 
             // Rotates the clamped offset back and adds the anchor to return to world space.
-            someV3 = mCurRotation*dragV3;
-            transform.position = someV3 + (Vector3)mCurPosition;
+            offset = mCurRotation*dragV3;
+            transform.position = offset + (Vector3)mCurPosition;
         }
     }
 }

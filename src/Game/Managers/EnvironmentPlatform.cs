@@ -34,9 +34,9 @@ namespace Game.Managers
             // Containment, not equality: true only when every environment and platform flag in
             // other is also set in self, so self holding A|B matches other holding A, but not the
             // reverse.
-            bool b = (self.Environment & other.Environment) == other.Environment;
-            bool a = (self.Platform & other.Platform) == other.Platform;
-            return b && a;
+            bool hasEnvironment = (self.Environment & other.Environment) == other.Environment;
+            bool hasPlatform = (self.Platform & other.Platform) == other.Platform;
+            return hasEnvironment && hasPlatform;
         }
 
         public static bool operator !=(EnvironmentPlatform self, IEnvironmentPlatform other)

@@ -20,11 +20,11 @@ namespace RENRINO.SteeringBehaviour.Core
         {
             // The C# remainder keeps the sign, so the result lies in (-360, 360).
             angle %= 360;
-            double x = Math.Abs(angle);
-            double val = angle * Math.PI / 180;
+            double absAngle = Math.Abs(angle);
+            double radian = angle * Math.PI / 180;
             // Folds into [-pi, pi]. Example: 270 becomes 3pi/2 - 2pi = -pi/2.
-            val = x <= 180 ? val : val - Math.Sign(angle) * 2 * Math.PI;
-            return val;
+            radian = absAngle <= 180 ? radian : radian - Math.Sign(angle) * 2 * Math.PI;
+            return radian;
         }
 
         public static float ToAngle(this Vector3 direction)
