@@ -77,12 +77,12 @@ namespace RENRINO.Unity.SDK
             SetCommonHeader();
         }
 
-        public override void ReportUserLogin(string openId, string userName, long tiemStamp)
+        public override void ReportUserLogin(string openId, string userName, long timeStamp)
         {
             SetCommonHeader();
             // Kept so the logout report can work out online time; it stays 0 if logout comes
             // before any login.
-            mLoginTimeStamp = tiemStamp;
+            mLoginTimeStamp = timeStamp;
 
             var sb = new System.Text.StringBuilder();
             sb.Append("{");
@@ -94,13 +94,13 @@ namespace RENRINO.Unity.SDK
             Debug.LogWarning($"Ohayoo上报<ohayoo_game_login:{json}>");
         }
 
-        public override void ReportUserLogout(long tiemStamp)
+        public override void ReportUserLogout(long timeStamp)
         {
             SetCommonHeader();
             // Timestamps are taken as milliseconds: login 1000000 and logout 1065500 give 65
             // seconds. A negative difference is clamped to 0.
-            var tempSecond = tiemStamp - mLoginTimeStamp;
-            long second = Math.Max(0, tempSecond / 1000);
+            var milliseconds = timeStamp - mLoginTimeStamp;
+            long second = Math.Max(0, milliseconds / 1000);
 
             var sb = new System.Text.StringBuilder();
             sb.Append("{");
