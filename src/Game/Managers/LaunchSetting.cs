@@ -31,7 +31,7 @@ namespace Game.Managers
             /// <summary>
             /// Dropdown choices that give inspector labels to the platform values.
             /// </summary>
-            private static IEnumerable EnumEnumPlatformCode = new ValueDropdownList<EnumPlatform>()
+            private static IEnumerable EnumPlatformCode = new ValueDropdownList<EnumPlatform>()
             {
                 {"E Editor",EnumPlatform.eEditor},
                 {"E Ohayoo",EnumPlatform.eOhayoo}
