@@ -37,9 +37,9 @@ public partial class Map
 
         public override Vector3 GetGridLocalPosition(int id)
         {
-            var MapGridPos = GetMapGridPos(id);
+            var gridPos = GetMapGridPos(id);
             // An unknown id maps to position Zero, which is the origin.
-            return new Vector3(MapGridPos.x * MapGridWidth, MapGridPos.y * MapGridHeight, 0);
+            return new Vector3(gridPos.x * MapGridWidth, gridPos.y * MapGridHeight, 0);
         }
     }
 }

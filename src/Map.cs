@@ -109,25 +109,25 @@ public abstract class Map<T> : IMap where T : MapGrid, new()
 
     public MapGridPos GetMapGridPos(int id)
     {
-        var MapGrid = GetMapGrid(id) as MapGrid;
-        if (MapGrid == null)
+        var mapGrid = GetMapGrid(id);
+        if (mapGrid == null)
         {
             // An unknown id returns Zero, which is also a real position, so callers cannot tell
             // the two apart.
             return MapGridPos.Zero;
         }
-        return MapGrid.Pos;
+        return mapGrid.Pos;
     }
 
     public int GetMapGridID(MapGridPos pos)
     {
-        var MapGrid = GetMapGrid(pos) as MapGrid;
-        if (MapGrid == null)
+        var mapGrid = GetMapGrid(pos);
+        if (mapGrid == null)
         {
             // 0 means no cell; it is never used as an id.
             return 0;
         }
-        return MapGrid.Id;
+        return mapGrid.Id;
     }
 
     public T[] GetCloseMapGridsByOffset(MapGridPos pos, params MapGridPos[] offsetList)
@@ -137,9 +137,9 @@ public abstract class Map<T> : IMap where T : MapGrid, new()
         HashSet<T> closeHashSet = new HashSet<T>();
         foreach (var item in offsetList)
         {
-            T MapGrid = GetCloseMapGridsByOffset(pos, item);
-            if (MapGrid != null)
-                closeHashSet.Add(MapGrid);
+            T mapGrid = GetCloseMapGridsByOffset(pos, item);
+            if (mapGrid != null)
+                closeHashSet.Add(mapGrid);
         }
         return closeHashSet.ToArray();
     }
@@ -155,8 +155,8 @@ public abstract class Map<T> : IMap where T : MapGrid, new()
         // Returns null when the target is out of range, or when the cell is not of type D.
         if (!CheckTargetGridPos(targetGridPos))
             return default;
-        var MapGrid = GetMapGrid(targetGridPos);
-        return MapGrid as D;
+        var mapGrid = GetMapGrid(targetGridPos);
+        return mapGrid as D;
     }
 
     private void CheckMapSize()

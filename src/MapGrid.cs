@@ -35,9 +35,9 @@ public class MapGrid : IMapGrid, IMapGridPackage<IMapGridModel>
 
     internal static T Create<T>(int id) where T : MapGrid, new()
     {
-        var model = new T();
-        model.Id = id;
-        return model;
+        var mapGrid = new T();
+        mapGrid.Id = id;
+        return mapGrid;
     }
 
     /// <summary>
