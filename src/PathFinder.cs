@@ -43,7 +43,7 @@ public class PathFinder
     {
         public Map<T> Map { get; internal set; }
     
-        internal virtual bool CanSuperMap(Map<T> map)
+        internal virtual bool CanSupportMap(Map<T> map)
         {
             return false;
         }
@@ -200,7 +200,7 @@ public class PathFinder
         /// <summary>
         /// Only rectangular maps are accepted. PathFinder&lt;T&gt; throws for any other map.
         /// </summary>
-        internal override bool CanSuperMap(Map<T> map)
+        internal override bool CanSupportMap(Map<T> map)
         {
             return map is Map.IRectangular;
         }
@@ -243,14 +243,14 @@ public class PathFinder
         protected List<MapGrid> GetAroundGrids(MapGridPos pos, EnumDiagonalMovement diagonalMovement)
         {
             List<MapGrid> resList = new List<MapGrid>();
-            MapGrid topGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.Top) as MapGrid;
-            MapGrid bottomGrid = Map.GetCloseMapGridsByOffset(pos,MapGridPos.Bottom) as MapGrid;
-            MapGrid leftGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.Left) as MapGrid;
-            MapGrid rightGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.Right) as MapGrid;
-            MapGrid leftTopGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.LeftTop) as MapGrid;
-            MapGrid rightTopGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.RightTop) as MapGrid;
-            MapGrid leftBottomGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.LeftBottom) as MapGrid;
-            MapGrid rightBottomGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.RightBottom) as MapGrid;
+            MapGrid topGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.Top);
+            MapGrid bottomGrid = Map.GetCloseMapGridsByOffset(pos,MapGridPos.Bottom);
+            MapGrid leftGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.Left);
+            MapGrid rightGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.Right);
+            MapGrid leftTopGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.LeftTop);
+            MapGrid rightTopGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.RightTop);
+            MapGrid leftBottomGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.LeftBottom);
+            MapGrid rightBottomGrid = Map.GetCloseMapGridsByOffset(pos, MapGridPos.RightBottom);
 
             bool hadTopGrid = (topGrid?.Model as IPathFinderMapGridModel)?.CanPass() ?? false;
             bool hadBottomGrid = (bottomGrid?.Model as IPathFinderMapGridModel)?.CanPass() ?? false;

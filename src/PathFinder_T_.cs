@@ -32,7 +32,7 @@ public class PathFinder<T> where T : class, IPathFinderMapGridModel
         }
 
         // An enum value outside the switch leaves mFinder null and skips this check.
-        if (mFinder != null && !mFinder.CanSuperMap(map))
+        if (mFinder != null && !mFinder.CanSupportMap(map))
         {
             Type finderType = mFinder.GetType();
             Type mapType = map.GetType();
