@@ -17,6 +17,6 @@ public class Main : MonoBehaviour
     {
         // The framework must be launched before any manager such as ProcedureMgr is used.
         GameFrameWork.Launch();
-        FrameWork.ProcedureMgr.Run("PROCEDURE_INIT");
+        FrameWork.ProcedureMgr.Run(ProcedureDefine.PROCEDURE_INIT);
     }
 }

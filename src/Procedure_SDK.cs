@@ -13,7 +13,7 @@ using UnityEngine;
 /// Registers this state under its own key with the remote-resource check as its only next state,
 /// which ToNextState at the end relies on.
 /// </summary>
-[RegisterProcedureState("PROCEDURE_SDK", "PROCEDURE_CHECK_REMOTE_RES")]
+[RegisterProcedureState(ProcedureDefine.PROCEDURE_SDK, ProcedureDefine.PROCEDURE_CHECK_REMOTE_RES)]
 public class Procedure_SDK : ProcedureState
 {
     protected override async void OnEnter()
@@ -29,7 +29,7 @@ public class Procedure_SDK : ProcedureState
         await FrameWork.TimeStampMgr.SyncTimeStamp();
         await SDKMgr.CreateSDK();
         
-        ToNextState("PROCEDURE_CHECK_REMOTE_RES");
+        ToNextState(ProcedureDefine.PROCEDURE_CHECK_REMOTE_RES);
     }
 
     protected override void OnUpdate(float dt)

@@ -107,7 +107,7 @@ public class WinBuild_Part : MonoBehaviour
 
     private void OnClickHelpHandler()
     {
-        FrameWork.UIMgr.Open(3, BattleshipPartId);
+        FrameWork.UIMgr.Open((int)EnumWindowKey.eWinBuildPartDetail, BattleshipPartId);
     }
 
     private void OnAddHelpHandler()
