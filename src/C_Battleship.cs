@@ -144,7 +144,7 @@ public class C_Battleship : Control
 
         var build = TD_building.DataOrNull(buildId);
         // Warning 107 is the "part added" tip; "{0}" in its text is replaced by the building name.
-        var warning = TD_warning.DataOrNull(107);
+        var warning = TD_warning.DataOrNull((int)TE_warning.eAddConstruction);
         if (!string.IsNullOrEmpty(warning?.content))
         {
             string tip = warning.content.Replace("{0}", build.name);
@@ -166,7 +166,7 @@ public class C_Battleship : Control
 
         var build = TD_building.DataOrNull(buildId);
         // Warning 108 is the "part removed" tip, using the same "{0}" placeholder.
-        var warning = TD_warning.DataOrNull(108);
+        var warning = TD_warning.DataOrNull((int)TE_warning.eRemoveConstruction);
         if (!string.IsNullOrEmpty(warning?.content))
         {
             string tip = warning.content.Replace("{0}", build.name);
@@ -180,31 +180,31 @@ public class C_Battleship : Control
     {
         // Data, unlike DataOrNull in the handlers above, is used here without a null check, so
         // warning rows 100 to 106 must exist.
-        var warning = TD_warning.Data(100);
+        var warning = TD_warning.Data((int)TE_warning.eAppearEnemyBattleship);
         EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, warning.content, warning.type);
     }
 
     private void HandlerEnemyBattleshipEnterBattleRange()
     {
-        var warning = TD_warning.Data(101);
+        var warning = TD_warning.Data((int)TE_warning.eEnemyBattleshipEnterBattleRange);
         EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, warning.content, warning.type);
     }
 
     private void HandlerEnemyBattleshipEnterAttackRange()
     {
-        var warning = TD_warning.Data(102);
+        var warning = TD_warning.Data((int)TE_warning.eEnemyBattleshipEnterAttackRange);
         EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, warning.content, warning.type);
     }
 
     private void HandlerDestroyEnemyBattleship(int count)
     {
-        var warning = TD_warning.Data(103);
+        var warning = TD_warning.Data((int)TE_warning.eDestroyEnemyBattleship);
         EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, warning.content, warning.type);
     }
 
     private void HandlerNotEnoughEnergyToAddConstruction()
     {
-        var warning = TD_warning.Data(104);
+        var warning = TD_warning.Data((int)TE_warning.eNotEnoughEnergyToAddConstruction);
         EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, warning.content, warning.type);
         // Running out of energy is shown twice: in the battleship tip feed and as a centred popup.
         FrameWork.UIMgr.ShowTipInCenter<Logic.Tips.NormalTips, string>(warning.content);
@@ -212,7 +212,7 @@ public class C_Battleship : Control
 
     private void HandlerNotEnoughEnergyToRemoveConstruction()
     {
-        var warning = TD_warning.Data(105);
+        var warning = TD_warning.Data((int)TE_warning.eNotEnoughEnergyToRemoveConstruction);
         EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, warning.content, warning.type);
         FrameWork.UIMgr.ShowTipInCenter<Logic.Tips.NormalTips, string>(warning.content);
 
@@ -223,7 +223,7 @@ public class C_Battleship : Control
     /// </summary>
     public void CantSwitchToBuildMode()
     {
-        var warning = TD_warning.Data(106);
+        var warning = TD_warning.Data((int)TE_warning.eCantSwitchToBuildMode);
         EventMgr.EmitInCurFrame(EnumUIEvent.eShowBattleshipTip, warning.content, warning.type);
 
     }
@@ -277,9 +277,9 @@ public class C_Battleship : Control
         var build = TD_building.Data(battleshipPartId);
         // ReduceItem leaves the balance unchanged when there is not enough, so a failed purchase
         // spends nothing.
-        if (!cGlobal.ReduceItem(Logic.Define.Item.Get(1, build.cost)))
+        if (!cGlobal.ReduceItem(Logic.Define.Item.Get((int)TE_item.金币, build.cost)))
         {
-            var warning = TD_warning.Data(109);
+            var warning = TD_warning.Data((int)TE_warning.eNotEnoughGoldOfAddConstruction);
             if (!string.IsNullOrEmpty(warning?.content))
             {
                 string tip = warning.content.Replace("{0}", build.name);

@@ -33,8 +33,8 @@ public class C_Global : Control
             // First run only: items 1 and 2 start at 100000 each.
             itemDic = new Dictionary<int, int>()
             {
-                { 1, 100000 },
-                { 2, 100000 }
+                { (int)ExcelTable.TE_item.金币, 100000 },
+                { (int)ExcelTable.TE_item.矿石, 100000 }
             };
         }
         this.M_Global.ItemDic = itemDic;

@@ -42,7 +42,7 @@ public class M_Global : Model
             ItemDic[id] += count;
         }
 
-        if (id == 1 || id == 2)
+        if (id == (int)ExcelTable.TE_item.金币 || id == (int)ExcelTable.TE_item.矿石)
         {
             EventMgr.Emit(EnumUIEvent.eUpdateGoldAndOre);
         }
@@ -74,7 +74,7 @@ public class M_Global : Model
         {
 
             ItemDic[id] -= count;
-            if (id == 1 || id == 2)
+            if (id == (int)ExcelTable.TE_item.金币 || id == (int)ExcelTable.TE_item.矿石)
             {
                 EventMgr.Emit(EnumUIEvent.eUpdateGoldAndOre);
             }

@@ -92,7 +92,7 @@ public class WinBuild_Part : MonoBehaviour
         // Text_Count colour depends on IsWaitAdd. Exactly one of the two container methods sets it
         // on each update.
         Behaviour.Text_Count.color = GlobalConst.ColorOfRed;
-        Behaviour.ItemBehaviour_Item.SetItem(1, part.Building.cost);
+        Behaviour.ItemBehaviour_Item.SetItem((int)ExcelTable.TE_item.金币, part.Building.cost);
     }
 
     private void UpdateDontAddContainer(BattleshipPart part)
