@@ -75,7 +75,7 @@ public class Arrow : MonoBehaviour
         Cos = Vector2.Dot(v, arrowOriginVector);
         // Sin comes from the signed angle rather than a dot product, so it carries the left or
         // right side.
-        Sin = (float)Math.Sin(Angle * 0.017453292f);//二维坐标系的角度转弧度
+        Sin = (float)Math.Sin(Angle * Mathf.Deg2Rad);//二维坐标系的角度转弧度
     }
     private void RotateArrow()
     {

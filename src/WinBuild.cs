@@ -75,7 +75,7 @@ public class WinBuild : WindowView<RENRINO.Unity.AutoGenerate.WinBuildBehaviour>
     private async Promise CreateBattleshipPart()
     {
         // Loads four slot instances, matching ShowBattleshipPartCount.
-        var assets = await FrameWork.LoadMgr.LoadGameObject("prefabs/WindowItems/WinBuild_Part", 4).GetAwaiter();
+        var assets = await FrameWork.LoadMgr.LoadGameObject("prefabs/WindowItems/WinBuild_Part", ShowBattleshipPartCount).GetAwaiter();
         foreach (var assetObj in assets)
         {
             assetObj.transform.SetParent(Behavior.Transform_Content);
