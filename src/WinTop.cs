@@ -17,8 +17,8 @@ public class WinTop : WindowView<RENRINO.Unity.AutoGenerate.WinTopBehaviour>
     /// Countdown starts at 1,000,000 km and falls 92 km each second, so reaching zero takes about
     /// 10,870 s.
     /// </summary>
-    private float mTemp = 1000000;
-    private float mTempSpeed = 92f;
+    private float mDistance = 1000000;
+    private float mDistanceSpeed = 92f;
 
     private M_Battleship mM_Battleship => MVC.GetModel<M_Battleship>();
     private M_Global mM_Global => MVC.GetModel<M_Global>();
@@ -50,10 +50,10 @@ public class WinTop : WindowView<RENRINO.Unity.AutoGenerate.WinTopBehaviour>
     }
     protected override void OnUpdate(float dt)
     {
-        mTemp -= dt * mTempSpeed;
+        mDistance -= dt * mDistanceSpeed;
         // The cast truncates toward zero, and nothing here clamps the value, so it keeps falling
         // below zero.
-        Behavior.Text_Temp.text = $"距离下一个星球<color={"#28FFAC"}>{(int)mTemp}</color>km";
+        Behavior.Text_Temp.text = $"距离下一个星球<color={"#28FFAC"}>{(int)mDistance}</color>km";
     }
 
 
@@ -91,11 +91,10 @@ public class WinTop : WindowView<RENRINO.Unity.AutoGenerate.WinTopBehaviour>
     {
         // Every tip loads a fresh instance and unloads it once its Show promise finishes, so tips
         // raised together stack up in the layout.
-        var assets = await FrameWork.LoadMgr.LoadGameObject("prefabs/WindowItems/WinTop_Tip").GetAwaiter();
-        var assetObj = assets;
-        var scrollViewItem = assetObj.GetComponent<WinTop_Tip>();
-        scrollViewItem.transform.SetParent(Behavior.Transform_TipLayout);
-        await scrollViewItem.Show(msg, type).GetAwaiter();
+        var assetObj = await FrameWork.LoadMgr.LoadGameObject("prefabs/WindowItems/WinTop_Tip").GetAwaiter();
+        var tip = assetObj.GetComponent<WinTop_Tip>();
+        tip.transform.SetParent(Behavior.Transform_TipLayout);
+        await tip.Show(msg, type).GetAwaiter();
         FrameWork.LoadMgr.UnloadGameObject(assetObj);
     }
 
