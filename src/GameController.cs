@@ -75,9 +75,9 @@ public class GameController : MonoBehaviour
         }
         
         // Scale is Z relative to build-mode Z, so build mode always gives a scale of 1.
-        var value = BattleCameraPositionZ / GameDefine.BuildModelCameraMaxPositionZ;
-        BattleCameraScale = value;
-        BattleCameraScaleVector = new Vector3(value,value,value);
+        var scale = BattleCameraPositionZ / GameDefine.BuildModelCameraMaxPositionZ;
+        BattleCameraScale = scale;
+        BattleCameraScaleVector = new Vector3(scale,scale,scale);
     }
     
     #region 切换模式

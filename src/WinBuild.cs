@@ -94,17 +94,17 @@ public class WinBuild : WindowView<RENRINO.Unity.AutoGenerate.WinBuildBehaviour>
     {
         for (int i = 0; i < ShowBattleshipPartCount; i++)
         {
-            var window = BuildParts[i];
+            var buildPart = BuildParts[i];
             // Global part index for this slot. Example: page 2, slot 1 gives 2*4+1 = 9.
             var index = ShowIndex * ShowBattleshipPartCount + i;
             // Slots past the end of the part list are hidden, so the last page may show fewer than
             // four.
-            var value = index < M_Battleship.BattleshipPartList.Count;
-            window.gameObject.SetActive(value);
-            if (value)
+            var hasPart = index < M_Battleship.BattleshipPartList.Count;
+            buildPart.gameObject.SetActive(hasPart);
+            if (hasPart)
             {
                 var battleshipPart = M_Battleship.BattleshipPartList[index];
-                window.UpdatePart(battleshipPart);
+                buildPart.UpdatePart(battleshipPart);
             }
         }
     }

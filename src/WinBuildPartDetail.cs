@@ -30,22 +30,22 @@ public class WinBuildPartDetail : WindowView<RENRINO.Unity.AutoGenerate.WinBuild
 
     protected override async void OnShow(object data)
     {
-        // The show data must be a boxed int part index; any other type throws on this cast.
-        var index = (int)data;
-        var battleship = M_Battleship.FindBattleshipPart(index);
-        Behavior.Text_Name.text = battleship.Building.name;
-        Behavior.Text_Attack.text = $"+{battleship.Building.att}";
-        Behavior.Text_Defense.text = $"+{battleship.Building.def}";
-        Behavior.Text_Hp.text = $"+{battleship.Building.hp}";
-        Behavior.Text_Power.text = $"+{battleship.Building.power}";
+        // The show data must be a boxed int part id; any other type throws on this cast.
+        var partId = (int)data;
+        var battleshipPart = M_Battleship.FindBattleshipPart(partId);
+        Behavior.Text_Name.text = battleshipPart.Building.name;
+        Behavior.Text_Attack.text = $"+{battleshipPart.Building.att}";
+        Behavior.Text_Defense.text = $"+{battleshipPart.Building.def}";
+        Behavior.Text_Hp.text = $"+{battleshipPart.Building.hp}";
+        Behavior.Text_Power.text = $"+{battleshipPart.Building.power}";
         var image = Behavior.Image_Icon;
         // Every text field except the description is set before this await, so the description
         // appears only after the icon finishes loading.
-        var sprite = await FrameWork.LoadMgr.Load<UnityEngine.Sprite>(battleship.Building.icon).GetAwaiter();
+        var sprite = await FrameWork.LoadMgr.Load<UnityEngine.Sprite>(battleshipPart.Building.icon).GetAwaiter();
         image.sprite = sprite;
         // Only clears the local reference; the sprite stays assigned to the image.
         image = null;
-        Behavior.Text_Des.text = battleship.Building.desc;
+        Behavior.Text_Des.text = battleshipPart.Building.desc;
     }
 
     private void OnClickCloseHandler()

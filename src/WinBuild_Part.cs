@@ -41,7 +41,7 @@ public class WinBuild_Part : MonoBehaviour
         Behaviour.Drag_DrapNode.OnDragEvent += OnDragHandler;
         Behaviour.Drag_DrapNode.OnEndDragEvent += OnEndDragHandler;
         Behaviour.Button_Help.onClick.AddListener(OnClickHelpHandler);
-        Behaviour.Button_Add.onClick.AddListener(OnAddHelpHandler);
+        Behaviour.Button_Add.onClick.AddListener(OnClickAddHandler);
     }
 
     private void OnDisable()
@@ -50,7 +50,7 @@ public class WinBuild_Part : MonoBehaviour
         Behaviour.Drag_DrapNode.OnDragEvent -= OnDragHandler;
         Behaviour.Drag_DrapNode.OnEndDragEvent -= OnEndDragHandler;
         Behaviour.Button_Help.onClick.RemoveListener(OnClickHelpHandler);
-        Behaviour.Button_Add.onClick.RemoveListener(OnAddHelpHandler);
+        Behaviour.Button_Add.onClick.RemoveListener(OnClickAddHandler);
     }
 
     /// <summary>
@@ -110,7 +110,7 @@ public class WinBuild_Part : MonoBehaviour
         FrameWork.UIMgr.Open((int)EnumWindowKey.eWinBuildPartDetail, BattleshipPartId);
     }
 
-    private void OnAddHelpHandler()
+    private void OnClickAddHandler()
     {
         // Invoke without a null check throws if the owner never assigned this callback. The same
         // holds for the drag callbacks.

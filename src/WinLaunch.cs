@@ -95,12 +95,12 @@ public class WinLaunch : WindowView<RENRINO.Unity.AutoGenerate.WinLaunchBehaviou
     private System.Action mOnClick;
     private void HandlerRefreshLoadProgressMsg(EnumLaunchProgress progress)
     {
-        var d = mLaunchProgressMsg[progress];
+        var launchProgress = mLaunchProgressMsg[progress];
         // Percent text comes from the fraction. Example: 0.35f shows as 35%, though float
         // formatting may add trailing digits for some values.
-        Behavior.Text_LoadProgressStr.text = $"{d.msg}   ({d.progress * 100f}%)";
+        Behavior.Text_LoadProgressStr.text = $"{launchProgress.msg}   ({launchProgress.progress * 100f}%)";
         // The bar eases to the step's value over 0.2 s instead of jumping.
-        Behavior.Image_LoadProgress.DOFillAmount(d.progress, 0.2f);
+        Behavior.Image_LoadProgress.DOFillAmount(launchProgress.progress, 0.2f);
     }
 
     private void HandlerShowStartButton(System.Action clickCb)
