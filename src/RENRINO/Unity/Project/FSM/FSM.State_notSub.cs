@@ -58,8 +58,8 @@ namespace RENRINO.Unity.Project.FSM {
             }
 
             internal string DoFindStartState() {
-                var startState = StateHelper.FindStartState();
-                return startState;
+                var startStateName = StateHelper.FindStartState();
+                return startStateName;
             }
 
             internal string DoFindNextState() {

@@ -235,8 +235,8 @@ namespace RENRINO.Unity.Project.FSM {
             // The first state whose start condition holds is entered; with several unconditioned
             // states, enumeration order decides.
             foreach (var state in StateDic.Values) {
-                var nextStateName = state.DoFindStartState();
-                if (nextStateName != null) {
+                var startStateName = state.DoFindStartState();
+                if (startStateName != null) {
                     CurState = state;
                     CurState.DoEnter();
                     break;
