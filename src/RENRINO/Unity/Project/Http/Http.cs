@@ -56,20 +56,20 @@ namespace RENRINO.Unity.Project.Http
 
         public static Promise<TResponse> Post<TResponse>(string url)
         {
-            HttpPostRequestParam httpGetRequestParam = new();
-            return Post<TResponse>(url, httpGetRequestParam);
+            HttpPostRequestParam httpPostRequestParam = new();
+            return Post<TResponse>(url, httpPostRequestParam);
         }
 
         public static Promise<TResponse> Post<TResponse>(string url, IDictionary data)
         {
-            HttpPostRequestParam httpGetRequestParam = new() {Data = data};
-            return Post<TResponse>(url, httpGetRequestParam);
+            HttpPostRequestParam httpPostRequestParam = new() {Data = data};
+            return Post<TResponse>(url, httpPostRequestParam);
         }
 
         public static Promise<TResponse> Post<TResponse>(string url, object data)
         {
-            HttpPostRequestParam httpGetRequestParam = new() {Data = ChangeObjFileToPosDic(data)};
-            return Post<TResponse>(url, httpGetRequestParam);
+            HttpPostRequestParam httpPostRequestParam = new() {Data = ChangeObjFileToPosDic(data)};
+            return Post<TResponse>(url, httpPostRequestParam);
         }
 
         public static Promise<TResponse> Post<TResponse>(string url, IDictionary data, HttpPostRequestParam httpParam)
