@@ -28,7 +28,7 @@ namespace RENRINO.Unity.Project.Http
 
         public static Promise<TResponse> Get<TResponse>(string url, object data)
         {
-            HttpGetRequestParam httpGetRequestParam = new() {Data = ChangeObjFileToGetDic(data)};
+            HttpGetRequestParam httpGetRequestParam = new() {Data = ChangeObjFieldToGetDic(data)};
             return Get<TResponse>(url, httpGetRequestParam);
         }
 
@@ -42,7 +42,7 @@ namespace RENRINO.Unity.Project.Http
         
         public static Promise<TResponse> Get<TResponse>(string url, object data, HttpGetRequestParam httpParam)
         {
-            httpParam.Data = ChangeObjFileToGetDic(data);
+            httpParam.Data = ChangeObjFieldToGetDic(data);
             return Get<TResponse>(url, httpParam);
         }
 
@@ -68,7 +68,7 @@ namespace RENRINO.Unity.Project.Http
 
         public static Promise<TResponse> Post<TResponse>(string url, object data)
         {
-            HttpPostRequestParam httpPostRequestParam = new() {Data = ChangeObjFileToPosDic(data)};
+            HttpPostRequestParam httpPostRequestParam = new() {Data = ChangeObjFieldToPostDic(data)};
             return Post<TResponse>(url, httpPostRequestParam);
         }
 
@@ -82,7 +82,7 @@ namespace RENRINO.Unity.Project.Http
 
         public static Promise<TResponse> Post<TResponse>(string url, object data, HttpPostRequestParam httpParam)
         {
-            httpParam.Data = ChangeObjFileToPosDic(data);
+            httpParam.Data = ChangeObjFieldToPostDic(data);
             return Post<TResponse>(url, httpParam);
         }
 
@@ -97,7 +97,7 @@ namespace RENRINO.Unity.Project.Http
         private static PostRequest sPost = new();
 
         // FieldInfo
-        private static Dictionary<string, IConvertible> ChangeObjFileToGetDic(object obj)
+        private static Dictionary<string, IConvertible> ChangeObjFieldToGetDic(object obj)
         {
             Dictionary<string, IConvertible> dic = new();
 
@@ -119,7 +119,7 @@ namespace RENRINO.Unity.Project.Http
         }
 
         // FieldInfo
-        private static Dictionary<string, object> ChangeObjFileToPosDic(object obj)
+        private static Dictionary<string, object> ChangeObjFieldToPostDic(object obj)
         {
             Dictionary<string, object> dic = new();
 
@@ -454,15 +454,15 @@ namespace RENRINO.Unity.Project.Http
 
                 // get response
                 WebResponse webResponse = await webRequest.GetResponseAsync();
-                Stream readSteam = webResponse.GetResponseStream();
-                StreamReader reader = new StreamReader(readSteam, Encoding.UTF8);
+                Stream readStream = webResponse.GetResponseStream();
+                StreamReader reader = new StreamReader(readStream, Encoding.UTF8);
 
                 string result = await reader.ReadToEndAsync();
                 Debug.LogWarning($"{httpRequireParam.RequestMethod}({webRequest.GetHashCode()})：{httpRequireParam.Url}的返回数据：{result}");
                 TResult objResult = DeserializeByJson<TResult>(result);
 
                 reader.Close();
-                readSteam.Close();
+                readStream.Close();
                 return objResult;
             }
         }
