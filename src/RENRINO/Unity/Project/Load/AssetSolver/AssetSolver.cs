@@ -301,7 +301,7 @@ namespace RENRINO.Unity.Project.Load.AssetSolver
         internal class Normal : AssetSolver
         {
             public override int ReferenceCount => mReferenceCount;
-            public override int CacheCount => mCacbeCount;
+            public override int CacheCount => mCacheCount;
 
             /// <summary>
             /// Normal hands out the shared resource itself, so the loaded resource is released
@@ -310,11 +310,11 @@ namespace RENRINO.Unity.Project.Load.AssetSolver
             protected override bool IsNeedUnload => true;
 
             private int mReferenceCount = 0;
-            private int mCacbeCount = 0;
+            private int mCacheCount = 0;
 
             public override void Unload()
             {
-                mCacbeCount = 0;
+                mCacheCount = 0;
                 mReferenceCount = 0;
                 base.Unload();
             }
@@ -323,7 +323,7 @@ namespace RENRINO.Unity.Project.Load.AssetSolver
             {
                 // The cache count is cleared before the base check, so only handouts still in use
                 // can block the unload.
-                mCacbeCount = 0;
+                mCacheCount = 0;
                 base.UnloadCache();
             }
 
@@ -339,7 +339,7 @@ namespace RENRINO.Unity.Project.Load.AssetSolver
             protected override void DoRecycleAsset(bool isCache, UnityEngine.Object asset)
             {
                 // A cached recycle moves one count from in use to cached.
-                mCacbeCount = isCache ? ++mCacbeCount : mCacbeCount;
+                mCacheCount = isCache ? ++mCacheCount : mCacheCount;
                 // The floor keeps the count at zero or above if more recycles come than handouts.
                 mReferenceCount = Math.Max(0, --mReferenceCount);
             }

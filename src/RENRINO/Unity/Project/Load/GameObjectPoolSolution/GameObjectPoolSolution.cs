@@ -161,13 +161,13 @@ namespace RENRINO.Unity.Project.Load.GameObjectPoolSolution
             }
 
             var needCreateCount = cacheCount;
-            for (int a = 0; needCreateCount < count; needCreateCount++, a++)
+            for (int createdIndex = 0; needCreateCount < count; needCreateCount++, createdIndex++)
             {
                 gos[needCreateCount] = CreateGo();
                 ActiveGameObjectSet.Add(gos[needCreateCount]);
                 // Waits one frame only when the created-object index reaches exactly
                 // MaxCreateGameObjectCount (100), so at most one frame is skipped per call.
-                if (a == Constant.MaxCreateGameObjectCount)
+                if (createdIndex == Constant.MaxCreateGameObjectCount)
                 {
                     await RENRINO.Core.TimeTask.TimeTask.WaitFrame();
                 }
