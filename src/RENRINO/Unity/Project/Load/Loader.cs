@@ -147,10 +147,7 @@ namespace RENRINO.Unity.Project.Load
         /// <param name="gameObjects"></param>
         public void UnloadGameObject(bool isCache, params GameObject[] gameObjects)
         {
-            var id = ID;
-            var cache = isCache;
-            Object[] objs = gameObjects;
-            DoUnloadGameObject(id, cache, objs);
+            DoUnloadGameObject(ID, isCache, gameObjects);
         }
 
         /// <summary>
