@@ -41,15 +41,15 @@ namespace RENRINO.Unity.Project.TimeStamp
         public async Promise<bool> SyncTimeStamp()
         {
             mLaunchMillisecond = await SyncNetTimeStamp();
-            var istrue = 0 < mLaunchMillisecond;
+            var isNetSynced = 0 < mLaunchMillisecond;
             // A zero or failed server result falls back to the device wall clock, so the return
             // value only reports whether the server answered.
-            if (!istrue) mLaunchMillisecond = SyncLocalTimeStamp();
+            if (!isNetSynced) mLaunchMillisecond = SyncLocalTimeStamp();
             // The anchor is taken after the await, so Millisecond extrapolates from this moment
             // using the unscaled realtime clock.
             mLaunchRunTime = Time.realtimeSinceStartupAsDouble;
 
-            return istrue;
+            return isNetSynced;
         }
 
         private async Promise<double> SyncNetTimeStamp()
@@ -58,7 +58,7 @@ namespace RENRINO.Unity.Project.TimeStamp
             var launchRunTime = Time.realtimeSinceStartupAsDouble;
             var rsTimeStamp = await Http.Http.Get<RS_NetTimeStamp>(
                 "https://api.m.taobao.com/rest/api3.do", new RQ_NetTimeStamp());
-            var entRunTime = Time.realtimeSinceStartupAsDouble;
+            var endRunTime = Time.realtimeSinceStartupAsDouble;
 
             try
             {
@@ -66,7 +66,7 @@ namespace RENRINO.Unity.Project.TimeStamp
                 // Adds half the measured round trip on the assumption the server stamped the time
                 // midway; e.g. t=1000000 and a 200 ms round trip give 1000100. Math.Max keeps the
                 // result non-negative, so 0 always means failure.
-                return Math.Max(0, serverMillisecond + (entRunTime - launchRunTime) * 1000d / 2);
+                return Math.Max(0, serverMillisecond + (endRunTime - launchRunTime) * 1000d / 2);
             }
             catch (Exception e)
             {
