@@ -12,8 +12,7 @@ namespace RENRINO.Unity.Project.LocalStorage
   {
     public bool Has(string key)
     {
-      var result = PlayerPrefs.HasKey(key);
-      return result;
+      return PlayerPrefs.HasKey(key);
     }
 
     public void Save<TValue>(string key, TValue value)
