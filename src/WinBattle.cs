@@ -15,7 +15,7 @@ using static RENRINO.Unity.FrameWork.FrameWork;
 /// <summary>
 /// Main battle window, drawing the radar dots and the arrow to the closest enemy every frame.
 /// </summary>
-[RegisterWindow((int)EnumWindowKey.eWinBattle, "Prefabs/Windows/WinBattle", (uint)EnumWindowLayerKey.eFullScreen, EnumWindowGroup.eNormal, EnumWindowCreateMode.eOnly)]
+[RegisterWindow((int)EnumWindowKey.eWinBattle, "Prefabs/Windows/WinBattle", (uint)EnumWindowLayerKey.eFullScreen, EnumWindowGroup.eNormal, EnumWindowCreateMode.Singleton)]
 public class WinBattle : WindowView<WinBattleBehaviour>
 {
     /// <summary>
