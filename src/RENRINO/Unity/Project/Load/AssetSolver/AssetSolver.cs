@@ -390,13 +390,13 @@ namespace RENRINO.Unity.Project.Load.AssetSolver
             protected override UnityEngine.Object DoAllotAsset()
             {
                 // Returns null before a successful load, which AllotAsset reports as an error.
-                return GameObjectPoolSolution?.Allow();
+                return GameObjectPoolSolution?.Allot();
             }
 
             protected override async Promise<UnityEngine.Object[]> DoAllotAsset(int count)
             {
                 // Null before a successful load, which AllotAsset reports as an error.
-                return null == GameObjectPoolSolution ? null : await GameObjectPoolSolution.Allow(count);
+                return null == GameObjectPoolSolution ? null : await GameObjectPoolSolution.Allot(count);
             }
 
             protected override void DoRecycleAsset(bool isCache, UnityEngine.Object asset)

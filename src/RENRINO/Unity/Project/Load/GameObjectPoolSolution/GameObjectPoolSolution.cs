@@ -63,7 +63,7 @@ namespace RENRINO.Unity.Project.Load.GameObjectPoolSolution
         /// <summary>
         /// 被分配次数
         /// </summary>
-        private int AllowCounter { get; set; }
+        private int AllotCounter { get; set; }
 
         /// <summary>
         /// 被回收次数
@@ -73,12 +73,12 @@ namespace RENRINO.Unity.Project.Load.GameObjectPoolSolution
         /// <summary>
         /// 上一次被使用的时间
         /// </summary>
-        private long AllowTime { get; set; }
+        private long AllotTime { get; set; }
 
         /// <summary>
         /// 平均被使用时间
         /// </summary>
-        private long AvgAllowOffset { get; set; }
+        private long AvgAllotOffset { get; set; }
 
         private Transform mRootTransform = null;
 
@@ -109,7 +109,7 @@ namespace RENRINO.Unity.Project.Load.GameObjectPoolSolution
             OriginAsset = originAsset;
         }
 
-        public GameObject Allow()
+        public GameObject Allot()
         {
             GameObject allotGo = null;
             // Queued objects may have been destroyed outside the pool; Unity then throws
@@ -145,12 +145,12 @@ namespace RENRINO.Unity.Project.Load.GameObjectPoolSolution
 
         /// <summary>
         /// Counts below 1 become 1. Queued objects are reused first, without the destroyed-object
-        /// check that the single-object Allow performs.
+        /// check that the single-object Allot performs.
         /// </summary>
-        public async Promise<GameObject[]> Allow(int count)
+        public async Promise<GameObject[]> Allot(int count)
         {
             count = Math.Max(1, count);
-            CheckAllowCount(count);
+            CheckAllotCount(count);
             GameObject[] gos = new GameObject[count];
             var cacheCount = Math.Min(count, UnActiveGameObjectQueue.Count);
             for (int i = 0; i < cacheCount; i++)
@@ -230,27 +230,27 @@ namespace RENRINO.Unity.Project.Load.GameObjectPoolSolution
         /// Keeps a smoothed gap between batch requests; requests that come often or in large
         /// numbers raise the idle-cache limit.
         /// </summary>
-        private void CheckAllowCount(int allowCount)
+        private void CheckAllotCount(int allotCount)
         {
             var unixTimeSeconds = DateTimeOffset.Now.ToUnixTimeSeconds();
-            var checkTime = unixTimeSeconds - AllowTime;
+            var checkTime = unixTimeSeconds - AllotTime;
             // On the first call, or within one second of the last, the average is not updated; it
             // starts at 120 seconds (60 * 2).
-            if (AllowTime == 0 || checkTime <= 1)
+            if (AllotTime == 0 || checkTime <= 1)
             {
-                AvgAllowOffset = AvgAllowOffset > 0 ? AvgAllowOffset : Constant.InfiniteCacheOffsetSeconds * 2;
+                AvgAllotOffset = AvgAllotOffset > 0 ? AvgAllotOffset : Constant.InfiniteCacheOffsetSeconds * 2;
             }
             else
             {
                 // A weighted average of 0.1 times the new gap and 0.9 times the old: a 10 s gap
                 // after 120 s gives 1 + 108 = 109.
-                AvgAllowOffset = (long) (checkTime * 0.1f) + (long) (AvgAllowOffset * 0.9);
+                AvgAllotOffset = (long) (checkTime * 0.1f) + (long) (AvgAllotOffset * 0.9);
             }
 
-            AllowTime = unixTimeSeconds;
+            AllotTime = unixTimeSeconds;
             // A batch of 50 or more (100 / 2) raises the limit as well, and the limit is never
             // lowered again.
-            if (AvgAllowOffset < Constant.InfiniteCacheOffsetSeconds || allowCount >= Constant.MaxCreateGameObjectCount / 2)
+            if (AvgAllotOffset < Constant.InfiniteCacheOffsetSeconds || allotCount >= Constant.MaxCreateGameObjectCount / 2)
             {
                 LimitGameObjectCount = Constant.MaxCreateGameObjectCount;
             }

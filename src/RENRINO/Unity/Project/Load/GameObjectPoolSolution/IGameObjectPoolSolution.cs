@@ -16,8 +16,8 @@ namespace RENRINO.Unity.Project.Load.GameObjectPoolSolution
         /// </summary>
         int UnActiveCount { get; }
 
-        GameObject Allow();
-        Promise<GameObject[]> Allow(int count);
+        GameObject Allot();
+        Promise<GameObject[]> Allot(int count);
 
         void Recycle(bool isCache, GameObject go);
         void Recycle(bool isCache, IEnumerable<GameObject> gos);
