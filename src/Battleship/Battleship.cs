@@ -151,7 +151,7 @@ namespace Battleship
             foreach (var kv in battleshipGridDataDic)
             {
                 var pos = GetMapGridPos(kv.Key);
-                AddBattleShopGridTerrain(pos, true);
+                AddBattleshipGridTerrain(pos, true);
                 AddBattleshipGridConstruction(pos, kv.Value.buildingId, kv.Value.constructionDirection);
             }
         }
@@ -175,7 +175,7 @@ namespace Battleship
 
         #region Build
 
-        protected bool AddBattleShopGridTerrain(MapGridPos pos, bool isInit)
+        protected bool AddBattleshipGridTerrain(MapGridPos pos, bool isInit)
         {
             var grid = GetMapGrid(
                 pos);
@@ -215,7 +215,7 @@ namespace Battleship
             return true;
         }
 
-        protected bool RemoveBattleShopGridTerrain(MapGridPos pos)
+        protected bool RemoveBattleshipGridTerrain(MapGridPos pos)
         {
             var grid = GetMapGrid(pos);
             if (grid == null)

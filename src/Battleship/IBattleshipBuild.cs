@@ -15,7 +15,7 @@ namespace Battleship
         Action<int, PointerEventData> OnEndDrag { get; set; }
 
         /// <summary>
-        /// Check this before calling RemoveBattleShopGrid at the same position.
+        /// Check this before calling RemoveBattleshipGrid at the same position.
         /// </summary>
         bool CanRemoveBattleshipGrid(MapGridPos pos);
 
@@ -31,11 +31,7 @@ namespace Battleship
 
         void HideCanBuildTip(IEnumerable<BattleshipGrid> grids);
 
-        /// <summary>
-        /// The member name is spelled as implementers define it; renaming breaks every
-        /// implementation.
-        /// </summary>
-        void RemoveBattleShopGrid(MapGridPos pos);
+        void RemoveBattleshipGrid(MapGridPos pos);
 
         float GetMaxLength();
     }

@@ -81,7 +81,7 @@ namespace Battleship
             bool succ = false;
             if (id == GameDefine.TerrainId)
             {
-                succ = this.AddBattleShopGridTerrain(pos, false);
+                succ = this.AddBattleshipGridTerrain(pos, false);
             }
             else
             {
@@ -127,7 +127,7 @@ namespace Battleship
             this.UpdateBattleshipGrids(grids, grid => grid.HideCanBuildTip(grid.Model.TerrainType));
         }
 
-        public void RemoveBattleShopGrid(MapGridPos pos)
+        public void RemoveBattleshipGrid(MapGridPos pos)
         {
             var grid = this.GetMapGrid(pos);
             // Only ground cells can be edited here; any other terrain type returns without any
@@ -162,7 +162,7 @@ namespace Battleship
             {
                 removeId = GameDefine.TerrainId;
 
-                succ = this.RemoveBattleShopGridTerrain(pos);
+                succ = this.RemoveBattleshipGridTerrain(pos);
             }
 
             if (succ)

@@ -266,7 +266,7 @@ namespace Battleship
                 return;
             }
 
-            this.Battleship.RemoveBattleShopGrid(this.HandlerToolGridPos);
+            this.Battleship.RemoveBattleshipGrid(this.HandlerToolGridPos);
             this.HandlerToolGridPos = MapGridPos.Infinite;
         }
         #endregion
